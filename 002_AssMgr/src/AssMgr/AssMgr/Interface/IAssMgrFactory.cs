@@ -1,0 +1,7 @@
+namespace AssMgr
+{
+    public interface IAssMgrFactory
+    {
+        IAssMgr CreateAssMgr();
+    }
+}

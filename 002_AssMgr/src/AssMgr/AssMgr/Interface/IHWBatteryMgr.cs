@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace AssMgr
+{
+    public interface IHWBatteryAssMgr
+    {
+        List<AssHWBattery> Query();
+    }
+}

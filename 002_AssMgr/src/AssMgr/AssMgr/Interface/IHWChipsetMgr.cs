@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace AssMgr
+{
+    public interface IHWChipsetAssMgr
+    {
+        List<AssHWChipset> Query();
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using CommLib;
+
+namespace AssMgr
+{
+    public interface IHWRAMAssMgr
+    {
+        List<AssHWRAM> Query();
+        List<AssHWRAM> Query(List<SearchCondition> listConditions);
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Collections;
+using dBAccess;
+using LogMgr;
+
+namespace AssMgr
+{
+	#region AssHWRAMComparer
+	public class AssHWRAMComparer<T> : IComparer<T> where T : AssHWRAM
+	{
+        AssHardwareRAMSortCriterion _eSort;
+
+        public AssHWRAMComparer(AssHardwareRAMSortCriterion eSort)
+        {
+            _eSort = eSort;
+        }
+
+		public int Compare(T obj1, T obj2)
+		{
+			if (_eSort == AssHardwareRAMSortCriterion.TotalSizeMB)
+			{
+				return (obj1.TotalSizeMB.CompareTo(obj2.TotalSizeMB));
+			}
+			else if (_eSort == AssHardwareRAMSortCriterion.Slot)
+			{
+				return (obj1.Slot.CompareTo(obj2.Slot));
+			}
+			else if (_eSort == AssHardwareRAMSortCriterion.ComputerName)
+			{
+				return (obj1.ComputerName.CompareTo(obj2.ComputerName));
+			}
+			else
+			{
+				return (obj1.UUID.CompareTo(obj2.UUID));
+			}
+		}
+	}
+	#endregion
+
+    public class AssHWRAM : ICloneable
+    {
+        string _totalsizeMB;
+        string _slot;
+		string _computername;
+		string _UUID;
+
+		#region 外部输入
+		public string TotalSizeMB
+		{
+			get { return _totalsizeMB; }
+			set { _totalsizeMB = value; }
+		}
+
+        public string Slot
+        {
+            get { return _slot; }
+			set { _slot = value; }
+        }
+
+		public string ComputerName
+		{
+			get { return _computername; }
+			set { _computername = value; }
+		}
+
+		public string UUID
+		{
+			get { return _UUID; }
+			set { _UUID = value; }
+		}
+
+		public string GroupName { get; set; }
+		#endregion
+	
+		public object Clone()
+		{
+			return MemberwiseClone();
+		}
+    }
+}

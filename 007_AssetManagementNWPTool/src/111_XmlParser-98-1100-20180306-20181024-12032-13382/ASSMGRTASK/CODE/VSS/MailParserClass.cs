@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+
+namespace XMLParser
+{
+    public class MailParser
+    {
+        public static bool QueryMailParser(String _path, ref SortedDictionary<String, MailServerData> _MailList)
+        {
+            var bReturn = false;
+            
+            try
+            {
+
+                if (File.Exists(_path))
+		        {
+                    _MailList.Clear();
+                    String []_split = null;
+                    String strRead = null;
+                    
+
+                    using (StreamReader sr = File.OpenText(_path))
+                    {
+                        while ((strRead = sr.ReadLine()) != null)
+                        {
+                            
+                            if (strRead.StartsWith("#")) continue;
+
+                            var dTemp = 0;
+                            var strSection = String.Empty;
+                            var strServer = String.Empty;
+                            var strPort = String.Empty;
+                            var strSSL = false;
+
+                            _split = strRead.Split(' ');
+
+                            foreach (var strSplit in _split)
+                            {
+                                if (!strSplit.Trim().Equals(""))
+                                {
+                                    if(dTemp == 0)
+                                    {
+                                        strSection = (String)strSplit.Clone();
+                                    }
+                                    else if(1 == dTemp)
+                                    {
+                                        strServer = (String)strSplit.Clone();
+                                    }
+                                    else if(2 == dTemp)
+                                    {
+                                        strPort = (String)strSplit.Clone();
+                                    }
+                                    else if(3 == dTemp)
+                                    {
+                                        if(!strSplit.Equals("1"))
+                                        {
+                                            break;
+                                        }
+                                        strSSL = true;
+                                        break;
+                                    }
+                                    
+                                }
+                                dTemp++;
+
+                            }
+
+                            if (!strSection.Trim().Equals("") && !strServer.Trim().Equals("") && !strPort.Trim().Equals(""))
+                            {
+                                _MailList.Add(strSection, new MailServerData { Server = (String)strServer.Clone(), Port = (String)strPort.Clone(), SSL=strSSL});
+                            }
+                        }
+                    }
+                    bReturn = true;
+                }
+            }
+            catch (Exception)
+            {
+                _MailList.Clear();
+                bReturn = false;
+            }
+
+            return bReturn;
+        }
+
+    }
+}

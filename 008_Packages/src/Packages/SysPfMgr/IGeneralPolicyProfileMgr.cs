@@ -1,0 +1,8 @@
+namespace SysPfMgr
+{
+    public interface IGeneralPolicyProfileMgr
+    {
+        void SetGeneralEnable(bool Enable);
+        bool GetGeneralEnable();
+    }
+}

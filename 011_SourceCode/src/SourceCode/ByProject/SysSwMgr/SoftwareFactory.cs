@@ -1,0 +1,17 @@
+namespace SysSwMgr
+{
+    public class SoftwareFactory
+    {
+        public static ISoftwaresProfileMgr GetSoftwareProfileMgr(string strPath)
+        {
+            XMLSoftwareProfileMgr xMLSoftwareProfileMgr = new XMLSoftwareProfileMgr(strPath);
+            return xMLSoftwareProfileMgr;
+        }
+
+        public static ISoftwareProfileMgr GetSoftwareProfileMgr(string strPath, string strFileName)
+        {
+            XMLSoftwareProfileMgr xMLSoftwareProfileMgr = new XMLSoftwareProfileMgr(strPath, strFileName);
+            return (ISoftwareProfileMgr)(object)xMLSoftwareProfileMgr;
+        }
+    }
+}

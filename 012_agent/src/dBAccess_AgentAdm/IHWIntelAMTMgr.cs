@@ -1,0 +1,7 @@
+namespace dBAccess
+{
+    public interface IHWIntelAMTMgr : IHWComponentBaseMgr<INTELAMT>
+    {
+        void UpdateVersion(string strVersion);
+    }
+}

@@ -1,0 +1,9 @@
+namespace dBAccess
+{
+    public interface IHardwareMgr
+    {
+        int Insert(Hardware hardware);
+        void Gets(ref Hardware hardware);
+        int Clear();
+    }
+}

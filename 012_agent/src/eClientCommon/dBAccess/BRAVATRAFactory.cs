@@ -1,0 +1,124 @@
+using System;
+
+namespace dBAccess
+{
+    public class BRAVATRAFactory
+    {
+        private static readonly string _dbUser = "Sqlite";
+
+        public static ISoftware CreateSoftware(string strPath, string strUUID)
+        {
+            ISoftware iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet =(ISoftware) (new SqliteSoftware(strPath, strUUID));
+                    break;
+
+
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+
+        public static IHotfix CreateHotfix(String strPath, String strUUID)
+        {
+            IHotfix iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet =(IHotfix) (new SqliteHotfix(strPath, strUUID));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+        public static ISysConfiguration CreateSysConfiguration(String strPath, String strUUID)
+        {
+            ISysConfiguration iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet = (ISysConfiguration) (new SqliteSysConfiguration(strPath, strUUID));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+        public static IMachineKey CreateMachineKey(String strPath)
+        {
+            IMachineKey iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet =(IMachineKey) (new SqliteMachineKey(strPath));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+        public static IEmailSetting CreateMailSetting(string strPath)
+        {
+            IEmailSetting iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet = (IEmailSetting)(new SQliteEmailSetting(strPath));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+        public static IGuestInfo CreateGuestInfo(string strPath)
+        {
+            IGuestInfo iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet = (IGuestInfo)(new SqliteGuestInfo(strPath));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+        public static IAgentMgr CreateAgentMgr(string strPath)
+        {
+            IAgentMgr iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet = (IAgentMgr)(new SqliteAgentMgr(strPath));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+
+        public static IHardwareMgr CreateHardwareMgr(string strPath, string strUUID)
+        {
+            IHardwareMgr iRet = null;
+            switch (_dbUser)
+            {
+                case "Sqlite":
+                    iRet = (IHardwareMgr)(new SqliteHardwareMgr(strPath, strUUID));
+                    break;
+                default:
+                    break;
+            }
+            return iRet;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using CommLib;
+using System.Xml.XPath;
+using DBAccess;
+using List_Clazz = System.Collections.Generic;
+
+namespace MigMgr
+{
+    public interface IMigComposer
+    {
+        Boolean MakeCompose();
+    }
+}
+
+
+//  Decompose相關...
+namespace MigMgr
+{
+    public interface IMigDeComposer
+    {
+        Boolean MakeDecompose(out Byte hdrLen, out Byte migFileVer);
+    }
+}

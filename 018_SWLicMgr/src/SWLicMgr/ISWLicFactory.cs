@@ -1,0 +1,7 @@
+namespace SWLicMgr
+{
+    public interface ISWLicFactory
+    {
+        ISWLicense CreateSWLicMgr(string strPath, string strSWName);
+    }
+}
