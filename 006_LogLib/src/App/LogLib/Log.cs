@@ -13,7 +13,16 @@ namespace LogMgr
         ENUM_Info = 0,
         ENUM_Warning = 1,
         ENUM_Error = 2,
-        ENUM_Exception = 3
+        ENUM_Exception = 3,
+
+        #region Other spellings of the four levels, as the callers write them
+        DEBUG = ENUM_Info, Debug = ENUM_Info, debug = ENUM_Info, enumDEBUG = ENUM_Info,
+        TRACE = ENUM_Info, SYSTEM = ENUM_Info,
+        INFO = ENUM_Info, INFORM = ENUM_Info, information = ENUM_Info, enumINFO = ENUM_Info,
+        WARN = ENUM_Warning, Warning = ENUM_Warning,
+        ERROR = ENUM_Error, Error = ENUM_Error, error = ENUM_Error, ERR = ENUM_Error, enumERROR = ENUM_Error,
+        Fatal = ENUM_Exception, CRITICAL = ENUM_Exception
+        #endregion
     }
 
     public class Log

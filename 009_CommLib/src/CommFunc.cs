@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace CommLib
+{
+    /// <summary>
+    /// Helper functions shared by the console, its service and the agent.
+    /// </summary>
+    public static partial class CommFunc
+    {
+        #region Encryption
+
+        private static readonly byte[] _PasswordKey = Encoding.ASCII.GetBytes("OMC.Password.Key.2013.Console.01");
+        private static readonly byte[] _DBTxtKey = Encoding.ASCII.GetBytes("OMC.DBText.Key.2015.Console.0002");
+
+        /// <summary>Encrypts a password for storing; DecryptPassword gives it back.</summary>
+        public static string EncryptPassword(string strPlain)
+        {
+            return Encrypt(strPlain, _PasswordKey);
+        }
+
+        public static string DecryptPassword(string strCipher)
+        {
+            return Decrypt(strCipher, _PasswordKey);
+        }
+
+        /// <summary>Encrypts a text for the database; DBTxtDec gives it back.</summary>
+        public static string DBTxtEnc(string strPlain)
+        {
+            return Encrypt(strPlain, _DBTxtKey);
+        }
+
+        public static string DBTxtDec(string strCipher)
+        {
+            return Decrypt(strCipher, _DBTxtKey);
+        }
+
+        // AES-256-CBC, random IV in front of the cipher text, Base64 coded.
+        private static string Encrypt(string strPlain, byte[] key)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                aes.GenerateIV();
+                using (MemoryStream ms = new MemoryStream())
+                {
+                    ms.Write(aes.IV, 0, aes.IV.Length);
+                    using (CryptoStream cs = new CryptoStream(ms, aes.CreateEncryptor(), CryptoStreamMode.Write))
+                    {
+                        byte[] plain = Encoding.UTF8.GetBytes(strPlain ?? string.Empty);
+                        cs.Write(plain, 0, plain.Length);
+                    }
+                    return Convert.ToBase64String(ms.ToArray());
+                }
+            }
+        }
+
+        private static string Decrypt(string strCipher, byte[] key)
+        {
+            byte[] data = Convert.FromBase64String(strCipher);
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = key;
+                byte[] iv = new byte[aes.BlockSize / 8];
+                Array.Copy(data, iv, iv.Length);
+                aes.IV = iv;
+                using (ICryptoTransform dec = aes.CreateDecryptor())
+                {
+                    byte[] plain = dec.TransformFinalBlock(data, iv.Length, data.Length - iv.Length);
+                    return Encoding.UTF8.GetString(plain);
+                }
+            }
+        }
+
+        #endregion
+    }
+}

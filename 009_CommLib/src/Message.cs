@@ -1,0 +1,2 @@
+// Namespace LogTranslate.cs imports; none of its types is used.
+namespace CommLib.Message { }

@@ -1,0 +1,6 @@
+namespace dBAccess
+{
+    public interface IHWSoundDeviceMgr : IHWComponentBaseMgr<SOUNDDEVICE>
+    {
+    }
+}
