@@ -22,10 +22,10 @@ namespace XMLParser
                 case TaskXMLParserConst.TrigerType.Daily:
                     nrt = new DailyNextRunCompute(task);
                     break;
-                case TaskXMLParserConst.TrigerType.Weekly:
+                case TaskXMLParserConst.TrigerType.WeekDay:
                     nrt = new WeeklyNextRunCompute(task);
                     break;
-                case TaskXMLParserConst.TrigerType.Monthly:
+                case TaskXMLParserConst.TrigerType.MonthDay:
                     nrt = new MonthlyNextRunCompute(task);
                     break;
                 default:

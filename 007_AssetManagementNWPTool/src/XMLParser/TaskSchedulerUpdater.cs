@@ -23,7 +23,7 @@ namespace XMLParser
 
         protected void UpdateLastResult(TaskData task)
         {
-            myTaskSchedulerMgr.UpdateLastRunResult(task.GUID, TaskXMLParserConst.LastRunResult.Successful);
+            myTaskSchedulerMgr.UpdateLastRunResult(task.GUID, TaskXMLParserConst.LastRunResult.OK);
         }
 
         protected void UpdateLastRunTime(TaskData task)

@@ -4,6 +4,8 @@ namespace CommLib
     /// A boot device. One name per value: the names are written into the policy XML (ToString) and
     /// the numbers are the BIOS boot-order bytes (1-17, as BIOSSettings writes them; 255 ends a list).
     /// HDD ... ODDEmbed are the policy's device kinds that WmiClass turns into the BIOS's boot groups.
+    /// Callers that spell a device otherwise (Lan, MDEV_*, HDEV_*) use these names (Lan is NETWORK);
+    /// do not add alias members: the written name of the value would change.
     /// </summary>
     public enum BootSeqDev
     {

@@ -28,11 +28,15 @@ namespace XMLParser
                     );
                 doc.Save(_strFilePath);
 
-                //Set full control rights
+                //Set full control rights (Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights)
+                try
+                {
                 System.IO.FileInfo FI = new System.IO.FileInfo(_strFilePath);
                 System.Security.AccessControl.FileSecurity FS = FI.GetAccessControl();
                 FS.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null), System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.AccessControlType.Allow));
                 FI.SetAccessControl(FS);
+                }
+                catch (PlatformNotSupportedException) { }
             }
         }
         #endregion

@@ -284,6 +284,8 @@ namespace XMLParser
 
                 xm.Save(targrt);
 
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 FileInfo fileInfo = new FileInfo(targrt);
                 FileSecurity fileSecurity = fileInfo.GetAccessControl();
 
@@ -293,6 +295,8 @@ namespace XMLParser
                                 FileSystemRights.FullControl, AccessControlType.Allow));
 
                 fileInfo.SetAccessControl(fileSecurity);
+                }
+                catch (PlatformNotSupportedException) { }
 
                 rtn = true;
             }

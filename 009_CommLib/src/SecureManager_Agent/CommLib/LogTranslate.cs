@@ -36,15 +36,15 @@ namespace CommLib
         private string MUI_Time = MUISetting.GetMUIString("t_Time");
 
         private string MUI_Log_Pair = MUISetting.GetMUIString("t_Log_Add_Computer");
-        private string MUI_Log_DeploySWLicense;
+        private string MUI_Log_DeploySWLicense = MUISetting.GetMUIString("t_DeploySWLicense");
         private string MUI_Log_DeployPolicy = MUISetting.GetMUIString("t_Log_Deploy_Policy");
         private string MUI_Log_DeployPolicy_NoName = MUISetting.GetMUIString("t_Deploy policy");
         private string MUI_Log_DeployPolicy_Failed = MUISetting.GetMUIString("t_Log_Deploy_Policy_Fail");
-        private string MUI_Log_DeployWallpaper;
+        private string MUI_Log_DeployWallpaper = MUISetting.GetMUIString("t_ApplyWallPaper");
         private string MUI_Log_Rollback = MUISetting.GetMUIString("t_Log_Rollback_Policy");
         private string MUI_Log_Rollback_Failed = MUISetting.GetMUIString("t_Log_Rollback_Policy_Fail");
         private string MUI_Log_Refresh = MUISetting.GetMUIString("t_Log_Refresh_Client");
-        private string MUI_Log_UpdateAMT;
+        private string MUI_Log_UpdateAMT = MUISetting.GetMUIString("t_W_IntelAMTUpdated");
         private string MUI_Log_ClientAssetChanged = MUISetting.GetMUIString("t_Log_Client_Asset_Changed");
         private string MUI_Log_Rename = MUISetting.GetMUIString("t_Log_Rename_Client");
         private string MUI_Log_ClientDeleted = MUISetting.GetMUIString("t_Log_Delete_Client");
@@ -282,11 +282,16 @@ namespace CommLib
                         logDescription = MUI_Log_ApplyPolicy;
                         break;
                     case LogbookAction.DepolyWallpaper:
+                        logDescription = MUI_Log_DeployWallpaper;
+                        break;
+                    case LogbookAction.DeploySWLicense:
+                        logDescription = MUI_Log_DeploySWLicense;
                         break;
                     case LogbookAction.RefreshAgent:
                         logDescription = MUI_Log_Refresh;
                         break;
                     case LogbookAction.GetIntelAMTData:
+                        logDescription = MUI_Log_UpdateAMT;
                         break;
                     case LogbookAction.AgentAssetChange:
                         logDescription = MUI_Log_ClientAssetChanged;

@@ -468,7 +468,7 @@ namespace XMLParser
                         {
                             File.Delete( fullpathFileName );
                         }
-                        eRet = AssReport15.AssReport15.ExportListView( fullpathFileName, strSheetName, ref strExportData );
+                        eRet = AssReport12.AssReport12.ExportListView( fullpathFileName, strSheetName, ref strExportData );
                     }
 
                     // 导出的为2010的版本
@@ -478,7 +478,7 @@ namespace XMLParser
                         {
                             File.Delete( fullpathFileName );
                         }
-                        eRet = AssReport14.AssReport14.ExportListView( fullpathFileName, strSheetName, ref strExportData );
+                        eRet = AssReport12.AssReport12.ExportListView( fullpathFileName, strSheetName, ref strExportData );
                     }
 
                     // 如果版本为2003，导出
@@ -498,7 +498,7 @@ namespace XMLParser
                         {
                             File.Delete( fullpathFileName );
                         }
-                        eRet = AssReport11.AssReport11.ExportListView( fullpathFileName, strSheetName, ref strExportData );
+                        eRet = AssReport12.AssReport12.ExportListView( fullpathFileName, strSheetName, ref strExportData );
                     }
                 }
             }
