@@ -43,10 +43,14 @@ namespace SysPfMgr
 
                 if (File.Exists(_strFilePath))
                 {
+                    try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                    {
                     var info = new FileInfo(_strFilePath);
                     var sec = info.GetAccessControl();
                     sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                     info.SetAccessControl(sec);
+                    }
+                    catch (PlatformNotSupportedException) { }
                 }
             }
         }
@@ -325,10 +329,14 @@ namespace SysPfMgr
 
             if (File.Exists(_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
                 sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                 info.SetAccessControl(sec);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bRes;
@@ -346,10 +354,14 @@ namespace SysPfMgr
 
             if (File.Exists(_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
                 sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                 info.SetAccessControl(sec);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bRes;
@@ -514,10 +526,14 @@ namespace SysPfMgr
 
             if (File.Exists(_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
                 sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                 info.SetAccessControl(sec);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bRes;
@@ -537,10 +553,14 @@ namespace SysPfMgr
 
             if (File.Exists(_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
                 sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
                 info.SetAccessControl(sec);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bRes;

@@ -56,7 +56,12 @@ namespace SysSwMgr
 
         public enum softwareType
         {
-            SOFTWARE = 1, BIOS = 2, HOTFIX = 3, UNKNOW = 4
+            SOFTWARE = 1, BIOS = 2, HOTFIX = 3, UNKNOW = 4,
+            // other spellings of the same types used by the service and the UI (the XML keeps the names above)
+            Software = SOFTWARE, software = SOFTWARE, System_Setting = SOFTWARE, SOFTWARE_APPLICATION_PROFILE = SOFTWARE,
+            bios = BIOS, SOFTWARE_BIOS_UPDATE_PROFILE = BIOS,
+            Hotfix = HOTFIX, HotFix = HOTFIX, hotfix = HOTFIX, PATCH = HOTFIX, SOFTWARE_HOTFIX_UPGRADE_PROFILE = HOTFIX,
+            None = UNKNOW
         }
     }
 

@@ -8,10 +8,10 @@ namespace SysSwMgr
             return xMLSoftwareProfileMgr;
         }
 
-        public static ISoftwareProfileMgr GetSoftwareProfileMgr(string strPath, string strFileName)
+        public static ISoftwaresProfileMgr GetSoftwareProfileMgr(string strPath, string strFileName)
         {
             XMLSoftwareProfileMgr xMLSoftwareProfileMgr = new XMLSoftwareProfileMgr(strPath, strFileName);
-            return (ISoftwareProfileMgr)(object)xMLSoftwareProfileMgr;
+            return xMLSoftwareProfileMgr;
         }
     }
 }

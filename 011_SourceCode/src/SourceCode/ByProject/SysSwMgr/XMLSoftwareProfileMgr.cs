@@ -50,11 +50,15 @@ namespace SysSwMgr
 
                 if (File.Exists(@_strFilePath))
                 {
+                    try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                    {
                     FileInfo fileInfo = new FileInfo(@_strFilePath);
                     FileSecurity fileSecurity = fileInfo.GetAccessControl();
                     fileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read,
                                                                         AccessControlType.Allow));
                     fileInfo.SetAccessControl(fileSecurity);
+                    }
+                    catch (PlatformNotSupportedException) { }
                 }
             }
         }
@@ -173,11 +177,15 @@ namespace SysSwMgr
 
             if (File.Exists(@_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 FileInfo fileInfo = new FileInfo(@_strFilePath);
                 FileSecurity fileSecurity = fileInfo.GetAccessControl();
                 fileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read,
                                                                         AccessControlType.Allow));
                 fileInfo.SetAccessControl(fileSecurity);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bResult;
@@ -240,11 +248,15 @@ namespace SysSwMgr
 
             if (File.Exists(@_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 FileInfo fileInfo = new FileInfo(@_strFilePath);
                 FileSecurity fileSecurity = fileInfo.GetAccessControl();
                 fileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read,
                                                                         AccessControlType.Allow));
                 fileInfo.SetAccessControl(fileSecurity);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bResult;
@@ -341,7 +353,7 @@ namespace SysSwMgr
                 profile.sourcePath = profileMgr.GetFilePath();
 
                 //type
-                if (type.Equals(SoftwareProfile.softwareType.SOFTWARE.ToString()))
+                if (type.Equals(XMLSoftwareProfileConst.Software))
                 {
                     profile.type = SoftwareProfile.softwareType.SOFTWARE;
                     profile._software.s_filePath = profileMgr.GetFilePath();
@@ -352,13 +364,13 @@ namespace SysSwMgr
                     profile._software.s_x64 = profileMgr.GetX64Enable();
                     profile._software.s_x86 = profileMgr.GetX86Enable();
                 }
-                else if (type.Equals(SoftwareProfile.softwareType.BIOS.ToString()))
+                else if (type.Equals(XMLSoftwareProfileConst.BIOS))
                 {
                     profile.type = SoftwareProfile.softwareType.BIOS;
                     profile._bios.b_filePath = profileMgr.GetFilePath();
                     profile._bios.b_model = profileMgr.GetModel();
                 }
-                else if (type.Equals(SoftwareProfile.softwareType.HOTFIX.ToString()))
+                else if (type.Equals(XMLSoftwareProfileConst.Hotfix))
                 {
                     profile.type = SoftwareProfile.softwareType.HOTFIX;
                     profile._hotfix.h_filePath = profileMgr.GetFilePath();
@@ -419,11 +431,15 @@ namespace SysSwMgr
 
             if (File.Exists(@_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 FileInfo fileInfo = new FileInfo(@_strFilePath);
                 FileSecurity fileSecurity = fileInfo.GetAccessControl();
                 fileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read,
                                                                         AccessControlType.Allow));
                 fileInfo.SetAccessControl(fileSecurity);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bResult;
@@ -448,11 +464,15 @@ namespace SysSwMgr
 
             if (File.Exists(@_strFilePath))
             {
+                try // Windows ACLs; Mono throws PlatformNotSupportedException and the file keeps its default rights
+                {
                 FileInfo fileInfo = new FileInfo(@_strFilePath);
                 FileSecurity fileSecurity = fileInfo.GetAccessControl();
                 fileSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read,
                                                                         AccessControlType.Allow));
                 fileInfo.SetAccessControl(fileSecurity);
+                }
+                catch (PlatformNotSupportedException) { }
             }
 
             return bResult;

@@ -105,6 +105,7 @@ namespace SysPfMgr
             public bool DevCTLODDEnable { get; set; }
             public bool DevCTLODDValue { get; set; }
             public bool DevCTLODDockEnable { get; set; }
+            public bool DevCTLODDLockEnable { get { return DevCTLODDockEnable; } set { DevCTLODDockEnable = value; } } // name used by the UI
             public bool DevCTLODDLockValue { get; set; }
 
             public bool DevCTLLANEnable { get; set; }

@@ -1,0 +1,8 @@
+namespace SysPfMgr
+{
+    public interface ISecurityPolicyProfileMgr
+    {
+        void SetSecurityEnable(bool Enable);
+        bool GetSecurityEnable();
+    }
+}
