@@ -1877,7 +1877,7 @@ namespace SysEng
                     // initialize containter
                     dicBootDevEnumerated.Add(BootSeqDev.HDD, false);
                     dicBootDevEnumerated.Add(BootSeqDev.ODD, false);
-                    dicBootDevEnumerated.Add(BootSeqDev.Lan, false);
+                    dicBootDevEnumerated.Add(BootSeqDev.NETWORK, false);
                     dicBootDevEnumerated.Add(BootSeqDev.USBHDD, false);
                     dicBootDevEnumerated.Add(BootSeqDev.ODDEmbed, false);
                     dicBootDevEnumerated.Add(BootSeqDev.USBODD, false);
@@ -1917,8 +1917,8 @@ namespace SysEng
                             if (bootGroup == DTBootGroup.LAN)
                             {
                                 _log.WriteLog(LogLevel.Debug, "GetBootSequence() - 3");
-                                bBootSequence[nSeqIndex++] = (byte)BootSeqDev.Lan;
-                                dicBootDevEnumerated[BootSeqDev.Lan] = true;
+                                bBootSequence[nSeqIndex++] = (byte)BootSeqDev.NETWORK;
+                                dicBootDevEnumerated[BootSeqDev.NETWORK] = true;
                             }
                             else if (bootGroup == DTBootGroup.ODD)
                             {
@@ -2345,7 +2345,7 @@ namespace SysEng
                     // Initialize dictionary
                     dicBootDevEnumerated.Add(BootSeqDev.HDD, false);
                     dicBootDevEnumerated.Add(BootSeqDev.ODD, false);
-                    dicBootDevEnumerated.Add(BootSeqDev.Lan, false);
+                    dicBootDevEnumerated.Add(BootSeqDev.NETWORK, false);
                     dicBootDevEnumerated.Add(BootSeqDev.USBHDD, false);
                     dicBootDevEnumerated.Add(BootSeqDev.ODDEmbed, false);
                     dicBootDevEnumerated.Add(BootSeqDev.USBODD, false);
@@ -2370,9 +2370,9 @@ namespace SysEng
                         {
                             queBootOrder.Enqueue(BootSeqDev.ODD);
                         }
-                        else if (bBootSequence[i] == (byte)BootSeqDev.Lan)
+                        else if (bBootSequence[i] == (byte)BootSeqDev.NETWORK)
                         {
-                            queBootOrder.Enqueue(BootSeqDev.Lan);
+                            queBootOrder.Enqueue(BootSeqDev.NETWORK);
                         }
                         else if (bBootSequence[i] == (byte)BootSeqDev.USBHDD)
                         {
@@ -2479,7 +2479,7 @@ namespace SysEng
                     while (queDT.Count > 0)
                     {
                         BootSeqDev bootSeqDev = queDT.Dequeue();
-                        if (bootSeqDev == BootSeqDev.Lan)
+                        if (bootSeqDev == BootSeqDev.NETWORK)
                         {
                             inParams.SetPropertyValue("LAN", nBootOrder++);
                             dicBootGroupEnumeated[DTBootGroup.LAN] = true;

@@ -21,9 +21,9 @@ namespace iAMTHLAPI
             _MaxClockSpeed = cpu.MaxClockSpeed;
             _PhysicalPosition = (string)cpu.PhysicalPosition.Clone();
             _Role = cpu.Role.ToString();
-            _Status = cpu.Status;
-            _UpgradeInformation = cpu.UpgradeInformation;
-            _Family = cpu.Family;
+            _Status = (ProcessorStatus)cpu.Status;
+            _UpgradeInformation = (ProcessorUpgrade)cpu.UpgradeInformation;
+            _Family = (ProcessorFamily)cpu.Family;
         }
 
         //

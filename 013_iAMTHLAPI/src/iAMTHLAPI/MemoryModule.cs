@@ -15,14 +15,14 @@ namespace iAMTHLAPI
         public MemoryModule(Intel.Manageability.HardwareAssets.MemoryModule mem)
         {
             _Speed = mem.Speed;
-            _Type = mem.Type;
+            _Type = (MemoryType)mem.Type;
             _Manufacturer = (string)mem.Manufacturer.Clone();
             _PartNumber = (string)mem.PartNumber.Clone();
             _SerialNumber = (string)mem.SerialNumber.Clone();
             _AssetTag = (string)mem.AssetTag.Clone();
             _BankLabel = (string)mem.BankLabel.Clone();
             _Capacity = mem.Capacity;
-            _FormFactor = mem.FormFactor;
+            _FormFactor = (FormFactorEnum)mem.FormFactor;
         }
 
         //

@@ -17,7 +17,7 @@ namespace iAMTHLAPI
             _ID = (string)sensor.ID.Clone();
             _Name = (string)sensor.Name.Clone();
             _PossibleStates = new List<string>(sensor.PossibleStates);
-            _SensorType = sensor.SensorType;
+            _SensorType = (SensorTypeEnum)sensor.SensorType;
         }
 
         //

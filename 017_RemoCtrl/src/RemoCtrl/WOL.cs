@@ -1,6 +1,7 @@
 using System;
 using System.Net.Sockets;
 using System.Net;
+using System.Configuration;
 using LogMgr;
 
 namespace RemoCtrl
@@ -61,8 +62,10 @@ namespace RemoCtrl
                 }
 
 
-                // WOL packet is sent over UDP 255.255.255.255:7(Discard)
-                client.Connect(IPAddress.Broadcast, 7);
+                // WOL packet is sent over UDP 255.255.255.255:7(Discard), unless the WOLAddress/WOLPort appSettings name another end point
+                string szAddress = ConfigurationManager.AppSettings["WOLAddress"];
+                string szPort = ConfigurationManager.AppSettings["WOLPort"];
+                client.Connect(szAddress == null ? IPAddress.Broadcast : IPAddress.Parse(szAddress), szPort == null ? 7 : int.Parse(szPort));
 
                 // Send WOL packet
                 client.Send(datagram, datagram.Length);

@@ -31,7 +31,7 @@ namespace SysEng
             }
             //Get IE Internet zone security level
             IESecLevel zInternetLvl = new IESecLevel();
-            zInternetLvl = IESecLevel.MediumHigh;
+            zInternetLvl = IESecLevel.ENUM_MEDIUM_HIGH;
             if (IESettings.GetSecureInternet(ref zInternetLvl))
             {
                 zprofile.SecIEInternetLvl = zInternetLvl;
@@ -41,7 +41,7 @@ namespace SysEng
                 _Log.WriteLog(LogLevel.Error, "PolicyBackup->GeneratePolicyProfile(): Get IE Internet Security Failed!");
             }
             //Get IE Local Net zone security level
-            zInternetLvl = IESecLevel.MediumLow;
+            zInternetLvl = IESecLevel.ENUM_MEDIUM_LOW;
             if (IESettings.GetSecureLocalIntranet(ref zInternetLvl))
             {
                 zprofile.SecIEIntranetLvl = zInternetLvl;
@@ -52,7 +52,7 @@ namespace SysEng
             }
 
             //Get IE Trusted Site zone security level
-            zInternetLvl = IESecLevel.Medium;
+            zInternetLvl = IESecLevel.ENUM_MEDIUM;
             if (IESettings.GetSecureTrustedWeb(ref zInternetLvl))
             {
                 zprofile.SecIETrustedSiteLvl = zInternetLvl;
@@ -63,7 +63,7 @@ namespace SysEng
             }
 
             //Get IE Restricted Site zone security level
-            zInternetLvl = IESecLevel.HighSec;
+            zInternetLvl = IESecLevel.ENUM_HIGH;
             if (IESettings.GetSecureRestrictWeb(ref zInternetLvl))
             {
                 zprofile.SecIERestrictedSiteLvl = zInternetLvl;
