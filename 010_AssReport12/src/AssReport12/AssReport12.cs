@@ -52,7 +52,8 @@ namespace AssReport12
                 Worksheet owsn = oWorkBook.Worksheets.get_Item(++sheetIndex) as Worksheet;
                 owsn.Name = item.Value.SheetName;
 
-                WirteToSheet(ref item.Value.datas, ref owsn);
+                string[][] datas = item.Value.datas;
+                WirteToSheet(ref datas, ref owsn);
 
                 releaseObject(owsn);
             }

@@ -180,6 +180,7 @@ namespace AssMgr
         }
     }
 
+#if ORIGINAL_INTERNAL_COPY // ISysInfoAssMgr stands twice: the build uses the public one in AssMgr/AssMgr/Interface/ISysInfoMgr.cs (IAssMgr needs it)
     /// <summary>
     /// Inteface of system information management
     /// </summary>
@@ -191,6 +192,7 @@ namespace AssMgr
         List<AssSystemInfo> Query(Dictionary<AssInfoConst.AssSysInfoCondition, string> dicConditions);
 
     }
+#endif
 
     /// <summary>
     /// System information management
@@ -499,7 +501,7 @@ namespace AssMgr
 
         public int Compare(T obj1, T obj2)
         {
-            if (_eSortCriterion == AssLicKeySortCriterion.Name)
+            if (_eSortCriterion == AssLicKeySortCriterion.SoftwareName)
             {
                 return obj1.SoftwareName.CompareTo(obj2.SoftwareName);
             }
@@ -556,7 +558,7 @@ namespace AssMgr
 
         public int Compare(T obj1, T obj2)
         {
-            if (_eSort == AssSoftwareSortCriterion.Name)
+            if (_eSort == AssSoftwareSortCriterion.SoftwareName)
             {
                 return obj1.softwarename.CompareTo(obj2.softwarename);
             }
@@ -641,6 +643,7 @@ namespace AssMgr
     }
 
 
+#if ORIGINAL_INTERNAL_COPY // ISoftwareAssMgr stands twice: the build uses the public one in AssMgr/AssMgr/Interface/ISoftwareMgr.cs (IAssMgr needs it)
     /// <summary>
     /// Interface of software asset management
     /// </summary>
@@ -656,6 +659,7 @@ namespace AssMgr
 
         List<AssSoftware> Query(string strPublisher, string strSoftwareName);
     }
+#endif
 
     /// <summary>
     /// Software asset management
@@ -872,7 +876,7 @@ namespace AssMgr
 
         public int Compare(T obj1, T obj2)
         {
-            if (_eSort == AssHotfixSortCriterion.HotfixName)
+            if (_eSort == AssHotfixSortCriterion.HtfixName)
             {
                 return obj1.HotfixName.CompareTo(obj2.HotfixName);
             }
@@ -964,7 +968,7 @@ namespace AssMgr
 
         public int Compare(T obj1, T obj2)
         {
-            if (_eSort == AssHardwareCPUSortCriterion.Name)
+            if (_eSort == AssHardwareCPUSortCriterion.CPUName)
             {
                 return obj1.Name.CompareTo(obj2.Name);
             }

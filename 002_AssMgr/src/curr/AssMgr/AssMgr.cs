@@ -4,12 +4,9 @@ using System.IO;
 using dBAccess;
 using AssColEng;
 using System.Collections;
-using AssReport15;
-using AssReport14;
 using AssReport12;
-using AssReport11;
 using CommLib;
-using AssInfoConst;
+using static AssMgr.AssInfoConst;
 using LogMgr;
 using Microsoft.Win32;
 using System.Windows.Forms;
@@ -366,13 +363,13 @@ namespace AssMgr
                             
                             if (listExcelVer.Contains(ExcelVersion.Excel2013))
                             {
-                                hr = AssReport15.AssReport15.Export(path2, expParam, isService);
+                                hr = AssReport12.AssReport12.Export(path2, expParam, isService);
                                 GC.Collect();
                             }
 
                             if (hr != AssstExportErrorCode.OkExport && listExcelVer.Contains(ExcelVersion.Excel2010))
                             {
-                                hr = AssReport14.AssReport14.Export(path2, expParam, isService);
+                                hr = AssReport12.AssReport12.Export(path2, expParam, isService);
                             }
                             if (hr != AssstExportErrorCode.OkExport && listExcelVer.Contains(ExcelVersion.Excel2007))
                             {
@@ -380,7 +377,7 @@ namespace AssMgr
                             }
                             if (hr != AssstExportErrorCode.OkExport && listExcelVer.Contains(ExcelVersion.Excel2003))
                             {
-                                hr = AssReport11.AssReport11.Export(fullpathFileName, expParam, isService);
+                                hr = AssReport12.AssReport12.Export(fullpathFileName, expParam, isService);
                             }
                         }
                     }
@@ -443,13 +440,13 @@ namespace AssMgr
 
                     if (listExcelVer.Contains(ExcelVersion.Excel2013))
                     {
-                        hr = AssReport15.AssReport15.ExportListView(path2, sheetName, ref listviewData);
+                        hr = AssReport12.AssReport12.ExportListView(path2, sheetName, ref listviewData);
                         GC.Collect();
                     }
 
                     if (hr != AssstExportErrorCode.OkExport && listExcelVer.Contains(ExcelVersion.Excel2010))
                     {
-                        hr = AssReport14.AssReport14.ExportListView(path2, sheetName, ref listviewData);
+                        hr = AssReport12.AssReport12.ExportListView(path2, sheetName, ref listviewData);
                     }
                     if (hr != AssstExportErrorCode.OkExport && listExcelVer.Contains(ExcelVersion.Excel2007))
                     {
@@ -457,7 +454,7 @@ namespace AssMgr
                     }
                     if (hr != AssstExportErrorCode.OkExport && listExcelVer.Contains(ExcelVersion.Excel2003))
                     {
-                        hr = AssReport11.AssReport11.ExportListView(fullpathFileName, sheetName, ref listviewData);
+                        hr = AssReport12.AssReport12.ExportListView(fullpathFileName, sheetName, ref listviewData);
                     }
                 }
             }

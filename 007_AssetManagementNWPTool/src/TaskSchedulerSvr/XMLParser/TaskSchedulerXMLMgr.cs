@@ -103,7 +103,8 @@ namespace XMLParser
                     }
                 }
 
-                if (task.actiontype == TaskXMLParserConst.ActionType.BootupCommandFile || task.actiontype == TaskXMLParserConst.ActionType.BootupWithParaCommandFile || task.actiontype == TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script)
+                if (task.actiontype == TaskXMLParserConst.ActionType.BootupCommandFile || task.actiontype == TaskXMLParserConst.ActionType.BootupWithParaCommandFile || task.actiontype == TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script
+                    || task.actiontype == TaskXMLParserConst.ActionType.DeployPolicy || task.actiontype == TaskXMLParserConst.ActionType.DeploySWPkg || task.actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
                 {
                     var tActionData = from t1 in root.Elements() where t1.Attribute("Name").Value.ToLower() == task.Name.ToLower() select t1.Element("ActionData");
                     foreach (string s in task.actionDataList)
@@ -328,6 +329,9 @@ namespace XMLParser
                 return TaskXMLParserConst.ActionType.SendSyslog;
             if (strActionType == TaskXMLParserConst.StrActionTypeArr[7])
                 return TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script;
+            TaskXMLParserConst.ActionType consoleAction; // the console's own kinds (DeployPolicy … GenerateAssetReport), stored by name in Add
+            if (Enum.TryParse(strActionType, out consoleAction))
+                return consoleAction;
             return TaskXMLParserConst.ActionType.Unknown;
         }
 
@@ -439,7 +443,8 @@ namespace XMLParser
                 TaskXMLParserConst.ActionType actiontype = TaskXMLParserConst.ActionType.Unknown;
                 actiontype = ParseStringToActionType(strAction);
                 List<string> listAcitonData = new List<string>();
-                if (actiontype == TaskXMLParserConst.ActionType.BootupCommandFile || actiontype == TaskXMLParserConst.ActionType.BootupWithParaCommandFile || actiontype == TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script)
+                if (actiontype == TaskXMLParserConst.ActionType.BootupCommandFile || actiontype == TaskXMLParserConst.ActionType.BootupWithParaCommandFile || actiontype == TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script
+                    || actiontype == TaskXMLParserConst.ActionType.DeployPolicy || actiontype == TaskXMLParserConst.ActionType.DeploySWPkg || actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
                 {
                     listAcitonData = GetActionData(xEle);
                 }
@@ -517,7 +522,8 @@ namespace XMLParser
                 TaskXMLParserConst.ActionType actiontype = TaskXMLParserConst.ActionType.Unknown;
                 actiontype = ParseStringToActionType(strAction);
                 List<string> listAcitonData = new List<string>();
-                if (actiontype == TaskXMLParserConst.ActionType.BootupCommandFile || actiontype == TaskXMLParserConst.ActionType.BootupWithParaCommandFile || actiontype == TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script)
+                if (actiontype == TaskXMLParserConst.ActionType.BootupCommandFile || actiontype == TaskXMLParserConst.ActionType.BootupWithParaCommandFile || actiontype == TaskXMLParserConst.ActionType.RunOneRunOnceCR8Script
+                    || actiontype == TaskXMLParserConst.ActionType.DeployPolicy || actiontype == TaskXMLParserConst.ActionType.DeploySWPkg || actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
                 {
                     listAcitonData = GetActionData(xEle);
                 }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using AssReport11;
+using AssReport12;
 
 namespace AssMgr
 {

@@ -18,7 +18,7 @@ namespace AssMgr
 
 		public int Compare(T obj1, T obj2)
 		{
-			if (_eSort == AssHardwareRAMSortCriterion.TotalSizeMB)
+			if (_eSort == AssHardwareRAMSortCriterion.TotalSize)
 			{
 				return (obj1.TotalSizeMB.CompareTo(obj2.TotalSizeMB));
 			}

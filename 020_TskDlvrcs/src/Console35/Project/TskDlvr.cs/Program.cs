@@ -36,7 +36,7 @@ namespace TskDlvr
                         return;
                     }
 
-                    RomoteObjSvr rmtObj_Server = (RomoteObjSvr)Activator.GetObject(typeof(RomoteObjSvr), "IPC://SMB IT Console ServerToTaskClient Channel/Server");
+                    RomoteObjSvr rmtObj_Server = (RomoteObjSvr)Activator.GetObject(typeof(RomoteObjSvr), "ipc://SMB IT Console ServerToTaskClient Channel/Server");
                     
                     if (null != rmtObj_Server)
                     {
@@ -82,7 +82,7 @@ namespace TskDlvr
 
 					try
 					{
-						if ((TaskXMLParserConst.ActionType)TargetTask.actiontype == TaskXMLParserConst.ActionType.EXPORT_ASSET)
+						if ((TaskXMLParserConst.ActionType)TargetTask.actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
 						{
 							LogbookEntry entryAssetExport = new LogbookEntry(DateTime.Now, string.Empty, string.Empty,
 								LogbookAction.EXPORT_ASSET, LogbookResult.Information, actionData);
@@ -245,7 +245,7 @@ namespace TskDlvr
                                 _Log.WriteLog(LogLevel.Debug, "Excel is not installed. Don't General Repory");
                             }
 
-                            ITaskScheduleXMLMgr taskSchedulerMgr = new ConSvcTaskScheduler(CommDef.DBPath());
+                            TaskSchedulerUpdater taskSchedulerMgr = new ConSvcTaskScheduler(CommDef.DBPath());
                             ((TaskSchedulerUpdater)taskSchedulerMgr).UpdateTask(TargetTask);
                             
                             return true;
@@ -255,7 +255,7 @@ namespace TskDlvr
                     }
                     catch (Exception exp)
                     {
-                        ITaskScheduleXMLMgr taskSchedulerMgr = new ConSvcTaskScheduler(CommDef.DBPath());
+                        TaskSchedulerUpdater taskSchedulerMgr = new ConSvcTaskScheduler(CommDef.DBPath());
                         ((TaskSchedulerUpdater)taskSchedulerMgr).UpdateTask(TargetTask);
                         
                         _Log.WriteLog(LogLevel.Fatal, string.Format("TaskSchedulerActionWorkItem() LaunchWorkItems() ExceptionMsg: {0}, Stack: {1}",

@@ -1,6 +1,4 @@
 using dBAccess;
-using AssMgr.Hardware.HWBattery.Animal;
-using AssMgr.Hardware.Print;
 using CommLib;
 using SWLicMgr;
 using LogMgr;

@@ -1,6 +1,4 @@
 using dBAccess;
-using AssMgr.Hardware.HWModem.Animal;
-using AssMgr.Hardware.Print;
 using CommLib;
 using SWLicMgr;
 using LogMgr;
@@ -116,7 +114,7 @@ namespace AssMgr
                 listRet = new List<AssHWModem>();
                 foreach (var info in listSrc)
                 {
-                    if (cond.strConditionField == Hardware.HWModem.SortCriterion.AssHardwareModemSortCriterion.Manufacturer.ToString())
+                    if (cond.strConditionField == AssHardwareModemSortCriterion.Manufacturer.ToString())
                     {
                         if (cond.eCondition == SearchConditionType.Equal
                             && cond.strConditionData == info.Manufacturer)

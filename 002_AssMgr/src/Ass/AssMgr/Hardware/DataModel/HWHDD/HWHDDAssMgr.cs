@@ -1,6 +1,4 @@
 using dBAccess;
-using AssMgr.Hardware.HWHDD.Animal;
-using AssMgr.Hardware.Print;
 using CommLib;
 using SWLicMgr;
 using LogMgr;
@@ -142,7 +140,7 @@ namespace AssMgr
                 listRet = new List<AssHWHDD>();
                 foreach (var info in listSrc)
                 {
-                    if (cond.strConditionField == Hardware.HWHDD.SortCriterion.AssHardwareHDDSortCriterion.Size.ToString())
+                    if (cond.strConditionField == AssHardwareHDDSortCriterion.Size.ToString())
                     {
                         ulong qwHddSizeSelect, qwHddSizeKey;
                         try
@@ -194,7 +192,7 @@ namespace AssMgr
                             continue;
                         }
                     }
-                    else if (cond.strConditionField == Hardware.HWHDD.SortCriterion.AssHardwareHDDSortCriterion.Type.ToString())
+                    else if (cond.strConditionField == AssHardwareHDDSortCriterion.Type.ToString())
                     {
                         if (cond.eCondition == SearchConditionType.Equal
                             && cond.strConditionData == info.Type)

@@ -1,6 +1,4 @@
 using dBAccess;
-using AssMgr.Hardware.HWNetwork.Animal;
-using AssMgr.Hardware.Print;
 using CommLib;
 using SWLicMgr;
 using LogMgr;
@@ -174,7 +172,7 @@ namespace AssMgr
                 listRet = new List<AssHWNetwork>();
                 foreach (var info in listSrc)
                 {
-                    if (cond.strConditionField == Hardware.HWNetwork.SortCriterion.AssHardwareNetworkSortCriterion.Manufacturer.ToString())
+                    if (cond.strConditionField == AssHardwareNetworkSortCriterion.Manufacturer.ToString())
                     {
                         if (cond.eCondition == SearchConditionType.Equal
                             && cond.strConditionData == info.Manufacturer)
@@ -182,7 +180,7 @@ namespace AssMgr
                             listRet.Add((AssHWNetwork)info.Clone());
                         }
                     }
-                    else if (cond.strConditionField == Hardware.HWNetwork.SortCriterion.AssHardwareNetworkSortCriterion.Type.ToString())
+                    else if (cond.strConditionField == AssHardwareNetworkSortCriterion.Type.ToString())
                     {
                         if (cond.eCondition == SearchConditionType.Equal
                             && cond.strConditionData == info.Type)
@@ -205,7 +203,7 @@ namespace AssMgr
         {
             List<SearchCondition> listConditions = new List<SearchCondition>();
             SearchCondition cond = new SearchCondition();
-            cond.strConditionField = Hardware.HWNetwork.SortCriterion.AssHardwareNetworkSortCriterion.Type.ToString();
+            cond.strConditionField = AssHardwareNetworkSortCriterion.Type.ToString();
             cond.eCondition = SearchConditionType.Equal;
             if (netType == NetworkAdapterType.MobileBroadband)
             {
@@ -228,7 +226,7 @@ namespace AssMgr
         public List<AssHWNetwork> Query(NetworkAdapterType netType, List<SearchCondition> listConditions)
         {
             SearchCondition cond = new SearchCondition();
-            cond.strConditionField = Hardware.HWNetwork.SortCriterion.AssHardwareNetworkSortCriterion.Type.ToString();
+            cond.strConditionField = AssHardwareNetworkSortCriterion.Type.ToString();
             cond.eCondition = SearchConditionType.Equal;
             if (netType == NetworkAdapterType.MobileBroadband)
             {

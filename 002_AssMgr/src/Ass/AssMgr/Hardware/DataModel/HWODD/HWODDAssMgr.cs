@@ -1,6 +1,4 @@
 using dBAccess;
-using AssMgr.Hardware.HWODD.Animal;
-using AssMgr.Hardware.Print;
 using CommLib;
 using SWLicMgr;
 using LogMgr;
@@ -116,7 +114,7 @@ namespace AssMgr
                 listRet = new List<AssHWODD>();
                 foreach (var info in listSrc)
                 {
-                    if (cond.strConditionField == Hardware.HWODD.SortCriterion.AssHardwareODDSortCriterion.Type.ToString())
+                    if (cond.strConditionField == AssHardwareODDSortCriterion.Type.ToString())
                     {
                         if (cond.eCondition == SearchConditionType.Equal
                             && cond.strConditionData == info.Type)
