@@ -9,7 +9,7 @@ using System.Windows.Media;
 using dBAccess;
 using LogMgr;
 using ConRemotObj;
-using MsgDef;
+using static ConUI.MsgDef;
 using CommLib;
 
 

@@ -129,20 +129,20 @@ namespace ConUI
             if (ieSecLavel.Count == 0)
                 return;
                                                          
-            IESecLevel _level = IESecLevel.IE_LOW;   
+            IESecLevel _level = IESecLevel.ENUM_LOW;   
             switch (iEIndex)
             {
                 case 1:
                     switch ((int)Slider_Security.Value)
                     {
                         case 0:
-                            _level = IESecLevel.IE_MEDIUM;  
+                            _level = IESecLevel.ENUM_MEDIUM;  
                             break;
                         case 1:
-                            _level = IESecLevel.IE_MELIUM_HIGH;  
+                            _level = IESecLevel.ENUM_MEDIUM_HIGH;  
                             break;
                         case 2:
-                            _level = IESecLevel.IE_HIGH;  
+                            _level = IESecLevel.ENUM_HIGH;  
                             break;
                     }            
                     ieSecLavel[0] = _level;
@@ -151,19 +151,19 @@ namespace ConUI
                     switch ((int)Slider_Security.Value)
                     {
                         case 0:
-                            _level = IESecLevel.IE_LOW;
+                            _level = IESecLevel.ENUM_LOW;
                             break;
                         case 1:
-                            _level = IESecLevel.IE_MELIUM_LOW;
+                            _level = IESecLevel.ENUM_MEDIUM_LOW;
                             break;
                         case 2:
-                            _level = IESecLevel.IE_MEDIUM;
+                            _level = IESecLevel.ENUM_MEDIUM;
                             break;
                         case 3:
-                            _level = IESecLevel.IE_MELIUM_HIGH;
+                            _level = IESecLevel.ENUM_MEDIUM_HIGH;
                             break;
                         case 4:
-                            _level = IESecLevel.IE_HIGH;
+                            _level = IESecLevel.ENUM_HIGH;
                             break;
                     } 
                     ieSecLavel[1] = _level;
@@ -172,19 +172,19 @@ namespace ConUI
                     switch ((int)Slider_Security.Value)
                     {
                         case 0:
-                            _level = IESecLevel.IE_LOW;
+                            _level = IESecLevel.ENUM_LOW;
                             break;
                         case 1:
-                            _level = IESecLevel.IE_MELIUM_LOW;
+                            _level = IESecLevel.ENUM_MEDIUM_LOW;
                             break;
                         case 2:
-                            _level = IESecLevel.IE_MEDIUM;
+                            _level = IESecLevel.ENUM_MEDIUM;
                             break;
                         case 3:
-                            _level = IESecLevel.IE_MELIUM_HIGH;
+                            _level = IESecLevel.ENUM_MEDIUM_HIGH;
                             break;
                         case 4:
-                            _level = IESecLevel.IE_HIGH;
+                            _level = IESecLevel.ENUM_HIGH;
                             break;
                     }
                     ieSecLavel[2] = _level;
@@ -193,19 +193,19 @@ namespace ConUI
                     switch ((int)Slider_Security.Value)
                     {
                         case 0:
-                            _level = IESecLevel.IE_LOW;
+                            _level = IESecLevel.ENUM_LOW;
                             break;
                         case 1:
-                            _level = IESecLevel.IE_MELIUM_LOW;
+                            _level = IESecLevel.ENUM_MEDIUM_LOW;
                             break;
                         case 2:
-                            _level = IESecLevel.IE_MEDIUM;
+                            _level = IESecLevel.ENUM_MEDIUM;
                             break;
                         case 3:
-                            _level = IESecLevel.IE_MELIUM_HIGH;
+                            _level = IESecLevel.ENUM_MEDIUM_HIGH;
                             break;
                         case 4:
-                            _level = IESecLevel.IE_HIGH;
+                            _level = IESecLevel.ENUM_HIGH;
                             break;
                     }
                     ieSecLavel[3] = _level;
@@ -249,19 +249,19 @@ namespace ConUI
 
                 switch (ieSecLavel[0])
                 {
-                    case IESecLevel.IE_MEDIUM:
+                    case IESecLevel.ENUM_MEDIUM:
                         Slider_Security.Value = 0;
                         tb_Security_L1Content.Text = MUI_Internet_M1;
                         tb_Security_L2.Text = MUI_Internet_M2;
                         tb_Security_L3.Text = MUI_Internet_M3;
                         break;
-                    case IESecLevel.IE_MELIUM_HIGH:
+                    case IESecLevel.ENUM_MEDIUM_HIGH:
                         Slider_Security.Value = 1;
                         tb_Security_L1Content.Text = MUI_Internet_MH1;
                         tb_Security_L2.Text = MUI_Internet_MH2;
                         tb_Security_L3.Text = MUI_Internet_MH3;
                         break;
-                    case IESecLevel.IE_HIGH:
+                    case IESecLevel.ENUM_HIGH:
                         Slider_Security.Value = 2;
                         tb_Security_L1Content.Text = MUI_Internet_H1;
                         tb_Security_L2.Text = MUI_Internet_H2;
@@ -282,31 +282,31 @@ namespace ConUI
 
                 switch (ieSecLavel[1])
                 {
-                    case IESecLevel.IE_LOW:
+                    case IESecLevel.ENUM_LOW:
                         Slider_Security.Value = 0;
                         tb_Security_L1Content.Text = MUI_Intranet_L1;
                         tb_Security_L2.Text = MUI_Intranet_L2;
                         tb_Security_L3.Text = MUI_Intranet_L3;
                         break;
-                    case IESecLevel.IE_MELIUM_LOW:
+                    case IESecLevel.ENUM_MEDIUM_LOW:
                         Slider_Security.Value = 1;
                         tb_Security_L1Content.Text = MUI_Intranet_ML1;
                         tb_Security_L2.Text = MUI_Intranet_ML2;
                         tb_Security_L3.Text = MUI_Intranet_ML3;
                         break;
-                    case IESecLevel.IE_MEDIUM:
+                    case IESecLevel.ENUM_MEDIUM:
                         Slider_Security.Value = 2;
                         tb_Security_L1Content.Text = MUI_Intranet_M1;
                         tb_Security_L2.Text = MUI_Intranet_M2;
                         tb_Security_L3.Text = MUI_Intranet_M3;
                         break;
-                    case IESecLevel.IE_MELIUM_HIGH:
+                    case IESecLevel.ENUM_MEDIUM_HIGH:
                         Slider_Security.Value = 3;
                         tb_Security_L1Content.Text = MUI_Intranet_MH1;
                         tb_Security_L2.Text = MUI_Intranet_MH2;
                         tb_Security_L3.Text = MUI_Intranet_MH3;
                         break;
-                    case IESecLevel.IE_HIGH:
+                    case IESecLevel.ENUM_HIGH:
                         Slider_Security.Value = 4;
                         tb_Security_L1Content.Text = MUI_Intranet_H1;
                         tb_Security_L2.Text = MUI_Intranet_H2;
@@ -326,31 +326,31 @@ namespace ConUI
 
                 switch (ieSecLavel[2])
                 {
-                    case IESecLevel.IE_LOW:
+                    case IESecLevel.ENUM_LOW:
                         Slider_Security.Value = 0;
                         tb_Security_L1Content.Text = MUI_TrustedSite_L1;
                         tb_Security_L2.Text = MUI_TrustedSite_L2;
                         tb_Security_L3.Text = MUI_TrustedSite_L3;
                         break;
-                    case IESecLevel.IE_MELIUM_LOW:
+                    case IESecLevel.ENUM_MEDIUM_LOW:
                         Slider_Security.Value = 1;
                         tb_Security_L1Content.Text = MUI_TrustedSite_ML1;
                         tb_Security_L2.Text = MUI_TrustedSite_ML2;
                         tb_Security_L3.Text = MUI_TrustedSite_ML3;
                         break;
-                    case IESecLevel.IE_MEDIUM:
+                    case IESecLevel.ENUM_MEDIUM:
                         Slider_Security.Value = 2;
                         tb_Security_L1Content.Text = MUI_TrustedSite_M1;
                         tb_Security_L2.Text = MUI_TrustedSite_M2;
                         tb_Security_L3.Text = MUI_TrustedSite_M3;
                         break;
-                    case IESecLevel.IE_MELIUM_HIGH:
+                    case IESecLevel.ENUM_MEDIUM_HIGH:
                         Slider_Security.Value = 3;
                         tb_Security_L1Content.Text = MUI_TrustedSite_MH1;
                         tb_Security_L2.Text = MUI_TrustedSite_MH2;
                         tb_Security_L3.Text = MUI_TrustedSite_MH3;
                         break;
-                    case IESecLevel.IE_HIGH:
+                    case IESecLevel.ENUM_HIGH:
                         Slider_Security.Value = 4;
                         tb_Security_L1Content.Text = MUI_TrustedSite_H1;
                         tb_Security_L2.Text = MUI_TrustedSite_H2;
@@ -369,7 +369,7 @@ namespace ConUI
                     RestrictedSite_Focus.Visibility = Visibility.Visible;        
                 }
 
-                ieSecLavel[3] = IESecLevel.IE_HIGH;
+                ieSecLavel[3] = IESecLevel.ENUM_HIGH;
                 tb_Security_L1Content.Text = MUI_RestrictedSite_H1;
                 tb_Security_L2.Text = MUI_RestrictedSite_H2;
                 tb_Security_L3.Text = MUI_RestrictedSite_H3;

@@ -121,6 +121,7 @@ namespace ConUI
             InvalidAssetTag                                  ,
             InvalidComputerName                              ,
             OverManaged_PC_MAX                               ,
+            Client_GroupNameExist = Client_GroupNameExisted  ,
         }
 
         public enum MsgType
@@ -130,6 +131,7 @@ namespace ConUI
             Success       = 2,
             Information   = 3,
             Processing    = 4,
+            Error         = Fail,
         }
         
         public enum wRadioSelect
@@ -138,7 +140,8 @@ namespace ConUI
             RadioSelect_AssignToGroup_Multi  ,
             RadioSelect_MoveToGroup          ,
             RadioSelect_MoveToGroup_Multi    ,
-            RadioSelect_Policy              
+            RadioSelect_Policy               ,
+            RadioSelect_AssignToGroup = RadioSelect_AssignToGroup_Single
         }
     }
 }

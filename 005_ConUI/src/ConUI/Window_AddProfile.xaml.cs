@@ -14,7 +14,6 @@ namespace ConUI
 {
     #region COMMLIB_REF
     using IESecLevel = CommLib.IESecLevel;
-    using ComClass = CommLib.ComClass;
     #endregion
 
     /// <summary>
@@ -23,6 +22,8 @@ namespace ConUI
     public partial class Window_AddProfile : Window
     {
         #region imports
+        private const int CSIDL_SYSTEM = 0x0025;      // <windows>\system32
+        private const int CSIDL_MYPICTURES = 0x0027;  // My Pictures
         [DllImport("shell32.dll")]
         private static extern int SHGetFolderPath(IntPtr hwndOwner, int nFolder,            //CA1060
                                                   IntPtr hToken, uint dwFlags,              //CA1060

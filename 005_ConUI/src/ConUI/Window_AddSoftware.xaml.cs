@@ -10,7 +10,7 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Text.RegularExpressions;
 using System.IO;
-using MsgDef;
+using static ConUI.MsgDef;
 using ConRemotObj;
 using AssMgr;
 

@@ -206,7 +206,7 @@ namespace ConUI
                 _OnTime = new UserControl_Task_OnTime(_IsEdit, _task);
 
                 // Load Setting from XML
-                if (_task.trigertype == TaskDef.TrigerType.none)
+                if (_task.trigertype == TaskDef.TrigerType.Unknown)
                 {
                     Window1._Log.WriteLog(LogLevel.DEBUG, "[Window_Task] Edit mode, trigertype is none");
                 }
@@ -218,7 +218,7 @@ namespace ConUI
                 TextBox_TaskName.IsEnabled = false;                               
 
                 // Action
-                if (_task.actiontype == TaskDef.ActionType.none)
+                if (_task.actiontype == TaskDef.ActionType.Unknown)
                 {
                     Window1._Log.WriteLog(LogLevel.DEBUG, "[Window_Task] Edit mode, ActionType is none");
                 }
@@ -395,40 +395,40 @@ namespace ConUI
             interval.wTime = 0;
 
             // Trigger
-            CommLib.TaskXMLParserConst.TrigerType trigertype = CommLib.TaskXMLParserConst.TrigerType.none;
+            CommLib.TaskXMLParserConst.TrigerType trigertype = CommLib.TaskXMLParserConst.TrigerType.Unknown;
             switch (ComboBox_Duration.SelectedIndex)
             {
                 case 1: // daily
                     selectedDateTimeList = _Daily.GetTime();
                     interval.wTime = 6;
-                    trigertype = TaskDef.TrigerType.daily;
+                    trigertype = TaskDef.TrigerType.Daily;
                     break;
 
                 case 2:
                     selectedWeekDayList = _Weekly.GetWeekDays();
                     selectedDateTimeList = _Weekly.GetTime();
                     interval.wTime = 0;
-                    trigertype = TaskDef.TrigerType.weekly;
+                    trigertype = TaskDef.TrigerType.WeekDay;
                     break;
 
                 case 3: // monthly
                     selectedWeekDayList = _Monthly.GetWeekDays();
                     selectedDateTimeList = _Monthly.GetTime();
                     interval.wTime = 6;
-                    trigertype = TaskDef.TrigerType.monthly;
+                    trigertype = TaskDef.TrigerType.MonthDay;
                     break;
 
                 default:
                     selectedDateTimeList = _OnTime.GetTime();
                     interval.wTime = 6;
-                    trigertype = TaskDef.TrigerType.OnTime;
+                    trigertype = TaskDef.TrigerType.Once;
                     break;
             }
 
 
             // Action, wallpaper and software...etc
             List<string> actionDataList = new List<string>();
-            TaskDef.ActionType actiontype = TaskDef.ActionType.none;
+            TaskDef.ActionType actiontype = TaskDef.ActionType.Unknown;
             StringBuilder SBactionDetail = new StringBuilder("");
             switch (ComboBox_Action.SelectedIndex)
             {
@@ -558,7 +558,7 @@ namespace ConUI
                 actiontype = actiontype,
                 actionDataList = actionDataList,
                 
-                targettype = CommLib.TaskXMLParserConst.TargetType.client,
+                targettype = CommLib.TaskXMLParserConst.TargetType.SpecialAgents,
                 agentList = agentList,
                 groupList = groupList
             };

@@ -11,7 +11,7 @@ using CommLib;
 using dBAccess;
 using ConRemotObj;
 using LogMgr;
-using MsgDef;
+using static ConUI.MsgDef;
 using SysPfMgr;
 using ConUI;
 

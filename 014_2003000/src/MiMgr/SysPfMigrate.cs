@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using CommLib;
 using XMLParser;
-using dbAccess;
 using System.Data.SQLite;
 using SysPfMgr;
 
@@ -163,11 +162,11 @@ namespace MigMgr
 
                     tmp.BIOSEnable = strToBool( item.Value.bios.BIOSEnable );
                     tmp.BIOSSupervisorPwEnable = strToBool( item.Value.bios.BIOSSupervisorPwEnable );
-                    tmp.BIOSSupervisorPw = CommFunc.DBTxtEnc( item.Value.bios.BIOSSupervisorPw );
-                    tmp.BIOSSupervisorPwPrevious = CommFunc.DBTxtEnc( item.Value.bios.BIOSSupervisorPwPrevious );
+                    tmp.BIOSSupervisorPw = item.Value.bios.BIOSSupervisorPw;
+                    tmp.BIOSSupervisorPwPrevious = item.Value.bios.BIOSSupervisorPwPrevious;
                     tmp.BIOSUserPwEnable = strToBool( item.Value.bios.BIOSUserPwEnable );
-                    tmp.BIOSUserPw = CommFunc.DBTxtEnc( item.Value.bios.BIOSUserPw );
-                    tmp.BIOSUserPwPrevious = CommFunc.DBTxtEnc( item.Value.bios.BIOSUserPwPrevious );
+                    tmp.BIOSUserPw = item.Value.bios.BIOSUserPw;
+                    tmp.BIOSUserPwPrevious = item.Value.bios.BIOSUserPwPrevious;
                     tmp.BIOSBootSeqEnable = strToBool( item.Value.bios.BIOSBootSeqEnable );
                     tmp.BIOSBootSeq = item.Value.bios.BIOSBootSeq.Select( e => strToBootSeq( e ) ).ToList( );
                     tmp.BIOSAssetTagEnable = strToBool( item.Value.bios.BIOSAssetTagEnable );

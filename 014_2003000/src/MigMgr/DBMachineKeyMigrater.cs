@@ -1,8 +1,6 @@
-using CommonLib.Log;
 using System;
 using System.Data.SQLite;
 using System.Security.Cryptography;
-using CommonLib.BatchInvoke;
 
 namespace MigMgr
 {

@@ -1,9 +1,5 @@
-using CommLib.Lib;
-using CommonLib.Log;
-using Lorbelix.r4.dB.dT;
 using System.Collections.Generic;
 using System.Data.SQLite;
-using Lorbelix.r4.dB;
 
 namespace MigMgr
 {

@@ -15,7 +15,7 @@ using System.Threading;
 //Add using
 using CommLib;
 using dBAccess;
-using MsgDef;
+using static ConUI.MsgDef;
 using XMLParser;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -7,7 +7,7 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using SysSwMgr;
 using CommLib;
-using MsgDef;
+using static ConUI.MsgDef;
 using dBAccess;
 using System.IO;
 

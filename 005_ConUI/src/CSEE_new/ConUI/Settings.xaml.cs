@@ -478,7 +478,7 @@ namespace ConUI
 
             switch (ieSecLavel[0])
             {
-                case IESecLevel.Medium:
+                case IESecLevel.ENUM_MEDIUM:
                     Slider_Security.Value = 0.0;
 
 
@@ -486,14 +486,14 @@ namespace ConUI
                     tb_Security_L2.Text = MUI_Internet_M2;
                     tb_Security_L3.Text = MUI_Internet_M3;
                     break;
-                case IESecLevel.MediumHigh:
+                case IESecLevel.ENUM_MEDIUM_HIGH:
                     Slider_Security.Value = 1.0;
 
                     tb_Security_L1Content.Text = MUI_Internet_MH1;
                     tb_Security_L2.Text = MUI_Internet_MH2;
                     tb_Security_L3.Text = MUI_Internet_MH3;
                     break;
-                case IESecLevel.High:
+                case IESecLevel.ENUM_HIGH:
                     Slider_Security.Value = 2.0;
 
                     tb_Security_L1Content.Text = MUI_Internet_H1;
@@ -690,7 +690,7 @@ namespace ConUI
             CheckBox_ODD.IsChecked = policy.DevCTLODDEnable;
             Radio_EnableODD.IsChecked = policy.DevCTLODDValue;
             Radio_DisableODD.IsChecked = !Radio_EnableODD.IsChecked;
-            CheckBox_ODDLock.IsChecked = policy.DevCTLODDLockValue;
+            CheckBox_ODDLock.IsChecked = policy.DevCTLODDLockEnable;
             Radio_EnableLockODD.IsChecked = policy.DevCTLODDLockValue;
             Radio_DisableLockODD.IsChecked = !Radio_EnableLockODD.IsChecked;
 

@@ -95,6 +95,7 @@ namespace ConUI
         }
     }
 
+#if EXCHANGE_UI_COPY // stands again, built once in ConUI/Window_Client_AgentDetail.xaml.cs
     public class ListViewItem_SysInfo
     {
         private string _item = string.Empty;
@@ -156,6 +157,7 @@ namespace ConUI
         }
     }
 
+#endif
     public class ListViewItem_IntelAMT
     {
         private string _item = string.Empty;
@@ -202,6 +204,7 @@ namespace ConUI
         }
     }
 
+#if EXCHANGE_UI_COPY // stands again, built once in ConUI/Window_Client_AgentDetail.xaml.cs
     public class ListViewItem_Hardware
     {
 
@@ -367,6 +370,7 @@ namespace ConUI
         }
     }
 
+#endif
     public class ListViewItem_AgentEvent
     {
         public enum AgentEventType

@@ -166,7 +166,7 @@ namespace ConUI
                     this.tb_User_Limit.Foreground = new SolidColorBrush(Color.FromRgb(109, 109, 109));
                 }
             }
-            if (this.IsInitialized && !bSupervisorPwdInput)
+            if (IsInitialized && !bSupervisorPwdInput)
             {
                 Window_Logon login = new Window_Logon(LoginMode.Logon_Supervisor);
                 bool? res = login.ShowDialog();
@@ -195,7 +195,7 @@ namespace ConUI
         private void Checkbox_DeviceControl_Checked(object sender, RoutedEventArgs e)
         {
             this.GD_DeviceControl.IsEnabled = true;
-            if (this.IsInitialized && !bSupervisorPwdInput)
+            if (IsInitialized && !bSupervisorPwdInput)
             {
                 Window_Logon login = new Window_Logon(LoginMode.Logon_Supervisor);
                 bool? res = login.ShowDialog();

@@ -32,22 +32,22 @@ namespace MigMgr
             {
                //Low
                case "ENUM_LOW":
-                    return CommLib.IESecLevel.SECURITY_LOW;
+                    return CommLib.IESecLevel.ENUM_LOW;
                //Medium-Low
                case "ENUM_MEDIUM_LOW":
-                    return CommLib.IESecLevel.SECURITY_MEDIUM_LOW;
+                    return CommLib.IESecLevel.ENUM_MEDIUM_LOW;
                //Medium
                case "ENUM_MEDIUM":
-                    return CommLib.IESecLevel.SECURITY_MEDIUM;
+                    return CommLib.IESecLevel.ENUM_MEDIUM;
                //Medium-High
                case "ENUM_MEDIUM_HIGH":
-                    return CommLib.IESecLevel.SECURITY_MEDIUM_HIGH;
+                    return CommLib.IESecLevel.ENUM_MEDIUM_HIGH;
                //High
                case "ENUM_HIGH":
-                    return CommLib.IESecLevel.SECURITY_HIGH;
+                    return CommLib.IESecLevel.ENUM_HIGH;
                //Default:
                default:
-                    return CommLib.IESecLevel.SECURITY_MEDIUM;
+                    return CommLib.IESecLevel.ENUM_MEDIUM;
             }
         }
         protected virtual int strToInt32(string strNumber)
@@ -66,19 +66,19 @@ namespace MigMgr
             switch (strBootDev)
             {
                 case "HDD":
-                    return CommLib.BootSeqDev.MDEV_NONE_HDD;
+                    return CommLib.BootSeqDev.HDD;
                 case "ODD":
-                    return CommLib.BootSeqDev.MDEV_ODD;
+                    return CommLib.BootSeqDev.ODD;
                 case "NETWORK":
-                    return CommLib.BootSeqDev.MDEV_NW;
+                    return CommLib.BootSeqDev.NETWORK;
                 case "USBHDD":
-                    return CommLib.BootSeqDev.HDEV_USB_HDD;
+                    return CommLib.BootSeqDev.USBHDD;
                 case "USBODD":
-                    return CommLib.BootSeqDev.HDEV_USB_ODD;
+                    return CommLib.BootSeqDev.USBODD;
                 case "USBFDD":
-                    return CommLib.BootSeqDev.HDEV_USB_FDD;
+                    return CommLib.BootSeqDev.USBFDD;
                 default:
-                    return CommLib.BootSeqDev.MDEV_NONE_HDD;
+                    return CommLib.BootSeqDev.HDD;
             }
         }
     }

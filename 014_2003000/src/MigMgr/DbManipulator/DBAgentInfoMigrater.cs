@@ -96,6 +96,7 @@ namespace MigMgr
                 ComputerName = e.ComputerName,
                 LoginTime = e.LoginTime,
 				LogoutTime = e.LogoutTime,
+                UserName = e.UserName,
             }).ToList();
             interAgent.Insert(ref agentList);
         }

@@ -1,8 +1,6 @@
 using System;
 using CommLib;
 using System.Xml.XPath;
-using DBAccess;
-using List_Clazz = System.Collections.Generic;
 
 namespace MigMgr
 {

@@ -233,12 +233,12 @@ namespace ConUI
             }
 
             string inputName = tbx_PolicyName.Text.Trim();
-            for (int i = 0; i < Window_AddProfile.existProfileList.Count; i++)
+            for (int i = 0; i < existProfileList.Count; i++)
             {
-                if (Window_AddProfile.editMode && (inputName.ToLower() == Window_AddProfile.CurrentProflie.ToLower()))
+                if (editMode && (inputName.ToLower() == CurrentProflie.ToLower()))
                     continue;
 
-                if (inputName.ToLower() == Window_AddProfile.existProfileList[i].ToLower())
+                if (inputName.ToLower() == existProfileList[i].ToLower())
                 {
                     List<string> tmp = new List<string>();
                     Window_Msg msg = new Window_Msg(MsgDef.MsgEnum.PolicyNameExist, MsgDef.MsgType.Fail, tmp);
@@ -531,11 +531,11 @@ namespace ConUI
             IAgentMgr agentMgr = BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath());
             SysPfMgr.IPolicyProfileMgr profileMgr = SysPfMgr.PolicyFactory.GetPolicyProfileMgr(CommDef.DBPath());
             // edit
-            if (Window_AddProfile.editMode)
+            if (editMode)
             {
-                profileMgr.EditProfile(Window_AddProfile.CurrentProflie, inputName, this.policy);
-                if (!Window_AddProfile.CurrentProflie.ToLower().Equals(inputName.ToLower()))
-                    agentMgr.RenamePolicy(Window_AddProfile.CurrentProflie, inputName);
+                profileMgr.EditProfile(CurrentProflie, inputName, this.policy);
+                if (!CurrentProflie.ToLower().Equals(inputName.ToLower()))
+                    agentMgr.RenamePolicy(CurrentProflie, inputName);
             }
             else
             {   // new
@@ -615,7 +615,7 @@ namespace ConUI
                 }
             }
 
-            this.NewPolicyName = inputName;
+            NewPolicyName = inputName;
 
             if (this._AskApply && Window1._Managed_AgList.Count > 0)
             {
@@ -638,7 +638,7 @@ namespace ConUI
                             {
                                 List<string> __Client = new List<string>();
                                 __Client.AddRange(_retUUID);
-                                this._ApplyPolicy.Invoke(this.NewPolicyName, __Client);
+                                this._ApplyPolicy.Invoke(NewPolicyName, __Client);
                             }
                         }
                         catch { }

@@ -5,8 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using CommLib;
 
-using NotificationEngine;
-using NotifcationSettingUI;
 using XMLParser;
 
 namespace ConUI

@@ -9,7 +9,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Globalization;
 using System.Collections.ObjectModel;
-using WPF.Themes;
 using System.Threading;
 
 namespace ConUI

@@ -481,7 +481,7 @@ namespace ConUI
             SetListViewVisible(ListViewVisible_System);
             systemOS_Collection.Clear();
 
-            List<string> findResult = mySysInfoAssMgr.GetAllChoose(AssInfoConst.AssSysInfoCondition.MODEL);
+            List<string> findResult = mySysInfoAssMgr.GetAllChoose(AssInfoConst.AssSysInfoCondition.Model);
 
             
             Combo_Model.Items.Clear();
@@ -1516,7 +1516,7 @@ namespace ConUI
                             search_CPU.Add(new SearchCondition
                             {
                                 strConditionField = AssHardwareCPUSortCriterion.Manufacturer.ToString(),
-                                eCondition = SearchConditionType.OR,
+                                eCondition = SearchConditionType.Equal,
                                 strConditionData = Combo_Condition1.SelectedItem.ToString()
 
                             });
@@ -1596,7 +1596,7 @@ namespace ConUI
                         search_Graphic.Add(new SearchCondition
                         {
                             strConditionField = AssHardwareVGASortCriterion.Manufacturer.ToString(),
-                            eCondition = SearchConditionType.OR,
+                            eCondition = SearchConditionType.Equal,
                             strConditionData = Combo_Condition1.SelectedItem.ToString()
 
                         });
@@ -1652,7 +1652,7 @@ namespace ConUI
                             search_HardDiskDrive.Add(new SearchCondition
                             {
                                 strConditionField = AssHardwareHDDSortCriterion.Type.ToString(),
-                                eCondition = SearchConditionType.OR,
+                                eCondition = SearchConditionType.Equal,
                                 strConditionData = Combo_Condition1.SelectedItem.ToString()
 
                             });
@@ -1705,7 +1705,7 @@ namespace ConUI
                         search_OptDriver.Add(new SearchCondition
                         {
                             strConditionField = AssHardwareODDSortCriterion.Type.ToString(),
-                            eCondition = SearchConditionType.OR,
+                            eCondition = SearchConditionType.Equal,
                             strConditionData = Combo_Condition1.SelectedItem.ToString()
 
                         });
@@ -1797,7 +1797,7 @@ namespace ConUI
                     SetListViewVisible(ListViewVisible_MobileBroadband);
                     Network_Collection.Clear();
 
-                    listResult = myNetworkAssMgr.Query(AssMgr.NetworkAdapterType.MobileBroadBand);
+                    listResult = myNetworkAssMgr.Query(AssMgr.NetworkAdapterType.MobileBroadband);
 
                     for (int i = 0; i < listResult.Count; i++)
                     {
@@ -1846,7 +1846,7 @@ namespace ConUI
                             search_Modem.Add(new SearchCondition
                             {
                                 strConditionField = AssHardwareModemSortCriterion.Manufacturer.ToString(),
-                                eCondition = SearchConditionType.OR,
+                                eCondition = SearchConditionType.Equal,
                                 strConditionData = Combo_Condition1.SelectedItem.ToString()
                             });
                         }
@@ -1973,7 +1973,7 @@ namespace ConUI
                             search_SoundDevice.Add(new SearchCondition
                             {
                                 strConditionField = AssHardwareSoundDeviceSortCriterion.Manufacturer.ToString(),
-                                eCondition = SearchConditionType.OR,
+                                eCondition = SearchConditionType.Equal,
                                 strConditionData = Combo_Condition1.SelectedItem.ToString()
 
                             });
@@ -2395,7 +2395,7 @@ namespace ConUI
         {
             SetListViewVisible(ListViewVisible_System);
 
-            List<string> findResult = mySysInfoAssMgr.GetAllChoose(AssInfoConst.AssSysInfoCondition.MODEL);
+            List<string> findResult = mySysInfoAssMgr.GetAllChoose(AssInfoConst.AssSysInfoCondition.Model);
             Combo_Model.Items.Clear();
             Combo_Model.Items.Add(MUI_All);
             foreach (var winItem in findResult)
@@ -3381,7 +3381,7 @@ namespace ConUI
             DrawListviewItemGrid(ref ListView_SystemOS);
             SetListViewVisible(ListViewVisible_System);
 
-            List<string> findResult = mySysInfoAssMgr.GetAllChoose(AssInfoConst.AssSysInfoCondition.MODEL);
+            List<string> findResult = mySysInfoAssMgr.GetAllChoose(AssInfoConst.AssSysInfoCondition.Model);
             Combo_Model.Items.Clear();
             Combo_Model.Items.Add(MUI_All);
             foreach (var winItem in findResult)

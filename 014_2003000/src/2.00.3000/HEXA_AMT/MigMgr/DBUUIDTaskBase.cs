@@ -27,41 +27,41 @@ namespace MigMgr
 
             switch (strType)
             {
-                case "DeploySystemSettingsProfile": return TaskXMLParserConst.ActionType.DeploySystemSettingsProfile;
-                case "DeploySystemSettingsSoftware": return TaskXMLParserConst.ActionType.DeploySystemSettingsSoftware;
+                case "DeploySystemSettingsProfile": case "DeployPolicy": return TaskXMLParserConst.ActionType.DeployPolicy;
+                case "DeploySystemSettingsSoftware": case "DeploySWPkg": return TaskXMLParserConst.ActionType.DeploySWPkg;
                 case "EnterSleep": return TaskXMLParserConst.ActionType.EnterSleep;
                 case "EnterHibernate": return TaskXMLParserConst.ActionType.EnterHibernate;
                 case "ShutDown": return TaskXMLParserConst.ActionType.ShutDown;
-                case "WakeUp": return TaskXMLParserConst.ActionType.WakeUp;
+                case "WakeUp": case "WakeOn": return TaskXMLParserConst.ActionType.WakeOn;
                 case "GenerateAssetReport": return TaskXMLParserConst.ActionType.GenerateAssetReport;
                 
                 case "ActionTypeNone":
                 default:
                     break;
             }
-            return TaskXMLParserConst.ActionType.ActionTypeNone;
+            return TaskXMLParserConst.ActionType.Unknown;
         }
         protected virtual TaskXMLParserConst.TrigerType GetTrigerType(string strType)
         {
             switch (strType)
             {
-                case "OneTime": return TaskXMLParserConst.TrigerType.OneTime;
+                case "OneTime": case "Once": return TaskXMLParserConst.TrigerType.Once;
                 case "Daily": return TaskXMLParserConst.TrigerType.Daily;
-                case "Weekly": return TaskXMLParserConst.TrigerType.Weekly;
-                case "Monthly": return TaskXMLParserConst.TrigerType.Monthly;
+                case "Weekly": case "WeekDay": return TaskXMLParserConst.TrigerType.WeekDay;
+                case "Monthly": case "MonthDay": return TaskXMLParserConst.TrigerType.MonthDay;
 
                 case "None":
                 default:
                     break;
             }
-            return TaskXMLParserConst.TrigerType.None;
+            return TaskXMLParserConst.TrigerType.Unknown;
         }
         protected virtual TaskXMLParserConst.TargetType GetTargetType(string strType)
         {
             switch (strType)
             {
-                    case "Normal":         return TaskXMLParserConst.TargetType.Normal;
-                    case "All":            return TaskXMLParserConst.TargetType.All;
+                    case "Normal": case "SpecialAgents": return TaskXMLParserConst.TargetType.SpecialAgents;
+                    case "All": case "AllAgents": return TaskXMLParserConst.TargetType.AllAgents;
                     case "AllGrouped":     return TaskXMLParserConst.TargetType.AllGrouped;
                     case "AllNotGroup":   return TaskXMLParserConst.TargetType.AllNotGroup;
 
@@ -69,21 +69,21 @@ namespace MigMgr
                     default:
                     break;
             }
-             return TaskXMLParserConst.TargetType.None;    
+             return TaskXMLParserConst.TargetType.Unknown;    
 
         }
         protected virtual TaskXMLParserConst.LastRunResult GetLastRunResult(string strResult)
         {
             switch (strResult)
             {
-                case "Success": return TaskXMLParserConst.LastRunResult.Success;
-                case "Failed":  return TaskXMLParserConst.LastRunResult.Failed;
+                case "Success": case "OK": return TaskXMLParserConst.LastRunResult.OK;
+                case "Failed": case "Error": return TaskXMLParserConst.LastRunResult.Error;
 
                 case "NeverRun":
                 default:
                     break;
             }
-            return TaskXMLParserConst.LastRunResult.NeverRun;
+            return TaskXMLParserConst.LastRunResult.Unknown;
 
         }
 

@@ -516,4 +516,91 @@ namespace MigMgr
 
         #endregion
     }
+
+    public class BATTERYV1 : ICloneable
+    {
+        private string _name;
+
+        public BATTERYV1()
+        {
+        }
+
+        public BATTERYV1(string name)
+        {
+            _name = name;
+        }
+
+        public string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
+
+        #region ICloneable 成員
+
+        public object Clone()
+        {
+            return this.MemberwiseClone();
+        }
+
+        #endregion
+    }
+
+    public class BLUETOOTHV1 : ICloneable
+    {
+        private string _name;
+
+        public BLUETOOTHV1()
+        {
+        }
+
+        public BLUETOOTHV1(string name)
+        {
+            _name = name;
+        }
+
+        public string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
+
+        #region ICloneable 成員
+
+        public object Clone()
+        {
+            return this.MemberwiseClone();
+        }
+
+        #endregion
+    }
+
+    public class CHIPSETV1 : ICloneable
+    {
+        private string _name;
+
+        public CHIPSETV1()
+        {
+        }
+
+        public CHIPSETV1(string name)
+        {
+            _name = name;
+        }
+
+        public string name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
+
+        #region ICloneable 成員
+
+        public object Clone()
+        {
+            return this.MemberwiseClone();
+        }
+
+        #endregion
+    }
 }
