@@ -536,7 +536,7 @@ namespace WcfConsoleService
                 SecurityIdentifier securityIdentifier = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                 IDictionary props = new Hashtable();
-                props["name"] = "ipc";
+                props["name"] = "ipc task";
                 props["portName"] = "SMB IT Console ServerToTaskClient Channel";
                 props["authorizedGroup"] = securityIdentifier.Translate(typeof(NTAccount)).ToString();
 
@@ -1494,7 +1494,7 @@ namespace WcfConsoleService
                     {
                         try
                         {
-                            rmobj_Client = (RomoteObjClt)Activator.GetObject(typeof(RomoteObjClt), "IPC://SMB IT Console ClientToServer Channel/Client");
+                            rmobj_Client = (RomoteObjClt)Activator.GetObject(typeof(RomoteObjClt), "ipc://SMB IT Console ClientToServer Channel/Client");
                             if (rmobj_Client != null)
                             {
                                 _Log.WriteLog(LogLevel.DEBUG, "SendMessageToClient() - rmobj_Client is not null, send");
@@ -1543,7 +1543,7 @@ namespace WcfConsoleService
                     {
                         try
                         {
-                            rmobj_Client = (RomoteObjClt)Activator.GetObject(typeof(RomoteObjClt), "IPC://SMB IT Console ClientToServer Channel/Client");
+                            rmobj_Client = (RomoteObjClt)Activator.GetObject(typeof(RomoteObjClt), "ipc://SMB IT Console ClientToServer Channel/Client");
                             if (rmobj_Client != null)
                             {
                                 _Log.WriteLog(LogLevel.DEBUG, "SendOnlineMessageToClient() - rmobj_Client is not null, send");

@@ -22,8 +22,21 @@ namespace Cert
         public const string _CertIssuer = "CN=WCFSSL";
         private const int _CertValidYears = 10;
 
-        /// <summary>Writes a new self-signed certificate issued by CN=WCFSSL, with its private key, as a .pfx file.</summary>
+        /// <summary>Writes a new self-signed certificate issued by CN=WCFSSL, with its private key, as a .pfx file; false when it cannot.</summary>
         public bool GenerateCert(string strPfxPath)
+        {
+            try
+            {
+                WritePfx(strPfxPath);
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+
+        private static void WritePfx(string strPfxPath)
         {
             SecureRandom random = new SecureRandom();
 
@@ -48,7 +61,6 @@ namespace Cert
             {
                 pfx.Save(fs, new char[0], random);
             }
-            return true;
         }
 
         /// <summary>Puts the certificate of a .pfx file into LocalMachine\TrustedPeople in place of the console's one.</summary>

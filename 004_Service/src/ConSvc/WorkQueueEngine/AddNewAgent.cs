@@ -208,7 +208,7 @@ namespace WcfConsoleService
                             }
 
                             //get asset on add new agent
-                            if (GetAsset(true) == WcfDef.ExecutionStatus.ES_SUCCESS)
+                            if (GetAsset(true) == GetAssetReturnCode.Success)
                             {
                                 _log.WriteLog(LogMgr.LogLevel.enumDEBUG, "AddNewAgent - Get Asset Success");
                                 strRemote.Add("AgentAddSuccess");

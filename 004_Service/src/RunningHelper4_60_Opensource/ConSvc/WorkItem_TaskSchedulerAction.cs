@@ -121,7 +121,7 @@ namespace WcfConsoleService
                 string str_excel_col_4_name_h = MUISetting.GetMUIString("t_Name");
                 string str_excel_col_5_soft_installdate = MUISetting.GetMUIString("t_InstallDate");
 
-                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_GENERATE_ASSET_REPORT)
+                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
                 {
 
                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): GenerateAssetReport");                   
@@ -220,7 +220,7 @@ namespace WcfConsoleService
 
 
 
-                                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_DEPPLOYMENT_PROFILE)
+                                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.DeployPolicy)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): DeploySystemSettingsProfile");
 
@@ -235,7 +235,7 @@ namespace WcfConsoleService
                                     thingy.Start();
                                 }
 
-                                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_DEPPLOYMENT_APPLICATION)
+                                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.DeploySWPkg)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): DeploySystemSettingsSoftware");
 
@@ -303,7 +303,7 @@ namespace WcfConsoleService
                                         myLogbook2.Insert(le2);
                                     }
                                 }
-                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_ENTERSLEEP)
+                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.EnterSleep)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): EnterSleep");
 
@@ -312,7 +312,7 @@ namespace WcfConsoleService
                                     thingy.Start();
 
                                 }
-                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_HIBERNATE)
+                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.EnterHibernate)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): EnterHibernate");
 
@@ -321,7 +321,7 @@ namespace WcfConsoleService
                                     thingy.Start();
 
                                 }
-                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_SHUTDOWN)
+                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ShutDown)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): ShutDown");
 
@@ -330,7 +330,7 @@ namespace WcfConsoleService
                                     thingy.Start();
 
                                 }
-                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_WAKEUP)
+                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.WakeOn)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): WakeUp");
 
@@ -353,7 +353,7 @@ namespace WcfConsoleService
                                 ITaskQueueMgr taskQueueMgr = TaskQueueFactory.GetTaskQueueMgr(CommDef.DBPath());
 
 
-                                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_WAKEUP)
+                                if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.WakeOn)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): WakeUp");
 
@@ -372,7 +372,7 @@ namespace WcfConsoleService
                                     }
 
                                 }
-                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_DEPPLOYMENT_PROFILE)
+                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.DeployPolicy)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): DeploySystemSettingsProfile");
 
@@ -388,7 +388,7 @@ namespace WcfConsoleService
                                     taskQueueMgr.Insert(new TaskQueueEntry(uuid, TaskQueueCategory.TASKQUEUE_POLICY, TaskQueueItem.TASKQUEUE_POLICY_DEPLOY_TASK, dataList));
 
                                 }
-                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ACTION_DEPPLOYMENT_APPLICATION)
+                                else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.DeploySWPkg)
                                 {
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): DeploySystemSettingsSoftware");
 
@@ -425,19 +425,19 @@ namespace WcfConsoleService
 
             IAgentMgr myAgent = BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath());
 
-            if (this._taskdata.targettype == TaskXMLParserConst.TargetType.ALL_CLIENT)
+            if (this._taskdata.targettype == TaskXMLParserConst.TargetType.AllAgents)
             {
                 myAgent.GetAgent(ref alllist);
             }
-            else if (this._taskdata.targettype == TaskXMLParserConst.TargetType.GROUPED_CLIENT)
+            else if (this._taskdata.targettype == TaskXMLParserConst.TargetType.AllGrouped)
             {
                 myAgent.GetAgentsGrouped(ref alllist);
             }
-            else if (this._taskdata.targettype == TaskXMLParserConst.TargetType.UNGROUPED_CLIENT)
+            else if (this._taskdata.targettype == TaskXMLParserConst.TargetType.AllNotGroup)
             {
                 myAgent.GetAgentsNotGrouped(ref alllist);
             }
-            else if (this._taskdata.targettype == TaskXMLParserConst.TargetType.NORMAL)
+            else if (this._taskdata.targettype == TaskXMLParserConst.TargetType.SpecialAgents)
             {
                 this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - GetAllTargetUUID(): this._taskdata.targettype =  TaskXMLParserConst.TargetType.Normal");
 
@@ -473,7 +473,7 @@ namespace WcfConsoleService
             IEnumerable<string> agentUUIDList = alllist.Select(u1 => u1.UUID);
             List<String> alluuidList = new List<string>(agentUUIDList);
 
-            if (this._taskdata.targettype == TaskXMLParserConst.TargetType.NORMAL)
+            if (this._taskdata.targettype == TaskXMLParserConst.TargetType.SpecialAgents)
             {
                 foreach (string uuid in this._taskdata.agentList)
                 {

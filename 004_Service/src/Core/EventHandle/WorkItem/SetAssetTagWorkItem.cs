@@ -4,7 +4,6 @@ using CAComm;
 using WcfBase;
 using System.Threading;
 using System.ServiceModel;
-using ConRemotObj.ClientDeligate;
 using CommLib;
 using XMLParser;
 

@@ -4,7 +4,6 @@ using System.Threading;
 using System.IO;
 using System.Reflection;
 using System.Resources;
-using MaDis;
 using LogMgr;
 using CommLib;
 using XMLParser;
@@ -33,7 +32,7 @@ namespace WcfConsoleService
         }
         public override void doAction()
         {
-            using (Mutex tskworkitemMutex = new Mutex(false, this.StrTskWorkItemMutex))
+            using (Mutex tskworkitemMutex = new Mutex(false, StrTskWorkItemMutex))
             {
                 tskworkitemMutex.WaitOne();
 
@@ -110,16 +109,16 @@ namespace WcfConsoleService
         {
             switch (this._taskdata.trigertype)
             {
-                case TaskXMLParserConst.TrigerType.DAILY:
+                case TaskXMLParserConst.TrigerType.Daily:
                     this.nFreq = 1;
                     break;
-                case TaskXMLParserConst.TrigerType.WEEKLY:
+                case TaskXMLParserConst.TrigerType.WeekDay:
                     this.nFreq = 2;
                     break;
                 case TaskXMLParserConst.TrigerType.EVERYDAY:
                     this.nFreq = 3;
                     break;
-                case TaskXMLParserConst.TrigerType.MONTHLY:
+                case TaskXMLParserConst.TrigerType.MonthDay:
                     this.nFreq = 4;
                     break;
                 default:
@@ -282,7 +281,7 @@ namespace WcfConsoleService
         }
         private bool AddXPTask()
         {
-            if (_taskdata.trigertype == TaskXMLParserConst.TrigerType.MONTHLY)
+            if (_taskdata.trigertype == TaskXMLParserConst.TrigerType.MonthDay)
             {
                 _Log.WriteLog(LogLevel.DEBUG, "NewEditTaskWorkItem - AddXPTask - Monthly");
                 return TaskWorkItemBasic.CreateMonthlyDateTask(
@@ -316,7 +315,7 @@ namespace WcfConsoleService
         }
         private bool AddVista7Task()
         {
-            if (_taskdata.trigertype == TaskXMLParserConst.TrigerType.MONTHLY)
+            if (_taskdata.trigertype == TaskXMLParserConst.TrigerType.MonthDay)
             {
                 _Log.WriteLog(LogLevel.DEBUG, "NewEditTaskWorkItem - AddVista7Task - Monthly");
                 _Log.WriteLog(LogLevel.DEBUG,

@@ -6,7 +6,6 @@ using AssColEng;
 using CAComm;
 using dBAccess;
 using LogMgr;
-using MaDis;
 using TskMgr2;
 using CommLib;
 using XMLParser;

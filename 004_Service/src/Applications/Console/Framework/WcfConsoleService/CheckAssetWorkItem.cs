@@ -7,7 +7,6 @@ using CommLib;
 using dBAccess;
 using LogMgr;
 using SNMPLib;
-using CommLib.CertDef;
 using XMLParser;
 
 namespace WcfConsoleService

@@ -9,8 +9,6 @@ using CommLib;
 
 namespace WcfConsoleService
 {
-    public delegate void SendDiagnosisWCFCheckCallback(string strUUID, string strSNMPID, CommLib.DiagnosisWCFResult result);
-    
     internal class WCFDiagnosis : WorkItemBasic
     {
         protected SendDiagnosisWCFCheckCallback mySendDiagnosisCB;

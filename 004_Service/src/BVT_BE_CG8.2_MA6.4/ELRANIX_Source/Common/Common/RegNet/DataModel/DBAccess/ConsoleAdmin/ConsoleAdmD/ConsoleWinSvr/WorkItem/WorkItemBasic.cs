@@ -8,8 +8,6 @@ using CommLib;
 
 namespace WcfConsoleService
 {
-    public delegate void RemoveDiagnosisUUIDCallback(string str);
-
     internal abstract class WorkItemBasic
     {
         protected enum CertificateResult
@@ -17,6 +15,9 @@ namespace WcfConsoleService
             Success,
             CertificateNotMatched,
             Failed,
+
+            CertMatched = Success,
+            CheckCertificateMatched = Success,
         }
 
         protected string AuthKey { get; set; }
