@@ -1,11 +1,13 @@
 // Stand-in for the agent program on the managed PCs (see Program.cs): the agent's side of CAComm.IConsoleRemoteFunc.
 // CmdN texts are keyed with the agent's UUID (checks and pairing), CmdA texts with the auth key of the console it is
-// paired with; a text that does not decrypt to a command it knows is refused with an empty answer. Each answer is keyed
-// as the command was, but DeleteClient's, which is keyed with the (then empty) auth key. Every answer comes from AgentState.
+// paired with; a text that does not decrypt to a command it knows is refused with an empty answer, as is every call while
+// its certificate is not the console's (ConsoleTrustsCertificate). Each answer is keyed as the command was, but
+// DeleteClient's, which is keyed with the (then empty) auth key. Every answer comes from AgentState.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using AssColEng;
 using CAComm;
@@ -34,12 +36,14 @@ namespace AgentStandIn
         private readonly AgentState _state;
         private readonly Log _Log;
         private readonly object _lock = new object();
+        private readonly X509Certificate2 _certificate;
 
         // the file announced by the last SetFile, which FSend carries: type, name
         private string[] _fileToReceive = null;
 
-        public AgentRemoteFunc(AgentState state, Log log)
+        public AgentRemoteFunc(AgentState state, Log log, X509Certificate2 certificate)
         {
+            _certificate = certificate;
             _state = state;
             _Log = log;
         }
@@ -237,7 +241,8 @@ namespace AgentStandIn
             {
                 _state.DeleteReceivedFiles(WcfCmd._CMD_SetFileType_DeploySystemPolicy);
                 _state.DeleteReceivedFiles(WcfCmd._CMD_SetFileType_PolictRelatedFile);
-                return Answer("OK");
+                // the policy items it could not roll back, "item,result" lines of RollbackFailed.txt, follow the answer
+                return Answer("OK").Concat(_state.ReadLines("RollbackFailed.txt")).ToList();
             }
             if (cmd == WcfCmd._CMD_ApplyWallpaper)
             {
@@ -327,13 +332,38 @@ namespace AgentStandIn
             return index < args.Count ? args[index] : string.Empty;
         }
 
-        private static List<string> Decrypt(List<string> cmds, string key)
+        private List<string> Decrypt(List<string> cmds, string key)
         {
+            if (!ConsoleTrustsCertificate())
+            {
+                return new List<string>() { "(certificate not the console's)" };
+            }
             if (cmds == null)
             {
                 return new List<string>();
             }
             return cmds.Select(c => WcfBasicFunc.DecryptTxt(c, key)).ToList();
+        }
+
+        /// <summary>
+        /// The check of net.tcp Transport security that Mono 6.8 does not make: its client sends no TLS upgrade, so the
+        /// service certificate never reaches the console, which on Windows takes the agent only with the certificate it
+        /// names as the endpoint identity (the first one issued by CN=WCFSSL in its LocalMachine\TrustedPeople, PeerTrust).
+        /// The console is on this machine: with another certificate every call is refused, as the failed handshake would.
+        /// </summary>
+        private bool ConsoleTrustsCertificate()
+        {
+            X509Store store = new X509Store(StoreName.TrustedPeople, StoreLocation.LocalMachine);
+            store.Open(OpenFlags.ReadOnly);
+            try
+            {
+                X509Certificate2Collection certs = store.Certificates.Find(X509FindType.FindByIssuerName, "WCFSSL", false);
+                return certs.Count > 0 && certs[0].Thumbprint == _certificate.Thumbprint;
+            }
+            finally
+            {
+                store.Close();
+            }
         }
 
         private static List<string> Encrypt(List<string> texts, string key)

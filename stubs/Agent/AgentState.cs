@@ -4,8 +4,9 @@
 //   PairAnswer.txt       the user's answer to a pairing: Accept, Reject, Timeout or Wait
 //   Name.txt, UUID.txt   the computer name after a RenameClient; the UUID made on the first start
 //   Asset.xml            the asset XML it returns (XMLParserEng.SaveAssetInfo's format, made on the first start)
-//   AssetDelivered.xml   the asset XML as the console last fetched it (CheckAsset compares Asset.xml with it)
-//   AssetSaved.xml       the asset XML the console last saved (SaveAsset)
+//   AssetDelivered.xml   the asset XML as the console last fetched it
+//   AssetSaved.xml       the asset XML the console keeps: the first one it fetched, then the one it last saved (SaveAsset);
+//                        CheckAsset compares Asset.xml with it
 //   ConsoleName.txt, EmailSetting.txt, LicenseKey.txt, PowerState.txt, Wallpaper.txt   the settings it was sent
 //   Files\<type>\<name>  the files it was sent (SetFile + FSend)
 //   Commands.txt         every command it answered, with its answer
@@ -184,20 +185,25 @@ namespace AgentStandIn
             return File.ReadAllBytes(PathOf(AssetFile + ".xml"));
         }
 
-        /// <summary>AssetNew before the console fetched it once, AssetChanged when Asset.xml differs from what it fetched last.</summary>
+        /// <summary>AssetNew before the console fetched it once, AssetChanged while Asset.xml differs from what the console keeps.</summary>
         public string AssetStatus()
         {
-            string delivered = PathOf(AssetDeliveredFile);
-            if (!File.Exists(delivered))
+            string saved = PathOf(AssetSavedFile);
+            if (!File.Exists(saved))
             {
                 return "AssetNew";
             }
-            return File.ReadAllBytes(delivered).SequenceEqual(AssetBytes()) ? "AssetNotChanged" : "AssetChanged";
+            return File.ReadAllBytes(saved).SequenceEqual(AssetBytes()) ? "AssetNotChanged" : "AssetChanged";
         }
 
         public void AssetDelivered(byte[] asset)
         {
             File.WriteAllBytes(PathOf(AssetDeliveredFile), asset);
+            if (!File.Exists(PathOf(AssetSavedFile)))
+            {
+                // the first asset goes into the console's database as it is
+                File.WriteAllBytes(PathOf(AssetSavedFile), asset);
+            }
         }
 
         public bool AssetSaved()

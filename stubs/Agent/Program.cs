@@ -178,9 +178,10 @@ namespace AgentStandIn
             binding.Security.Transport.ClientCredentialType = TcpClientCredentialType.None;
 
             string uri = string.Format("net.tcp://{0}:{1}/{2}", _state.IPAddress, WcfBasicFunc._Port, WcfBasicFunc._AddURI);
-            ServiceHost host = new ServiceHost(new AgentRemoteFunc(_state, _Log));
+            X509Certificate2 certificate = ServiceCertificate();
+            ServiceHost host = new ServiceHost(new AgentRemoteFunc(_state, _Log, certificate));
             host.AddServiceEndpoint(typeof(IConsoleRemoteFunc), binding, uri);
-            host.Credentials.ServiceCertificate.Certificate = ServiceCertificate();
+            host.Credentials.ServiceCertificate.Certificate = certificate;
             host.Open();
 
             _Log.WriteLog(LogLevel.DEBUG, string.Format("AgentStandIn - OpenHost() listening at {0}", uri));

@@ -12,11 +12,8 @@ namespace CommLib
         ChangePassword,
         DeleteAgent,
         RenameAgent,
-        ChangeAddress,
         AdvancedSettings,
         SoftwareLicense,
-        EMAIL,
-        SWIGNORE_SN,
         WALLPAPER,
         TaskQueueCategory_AgentTask,
 
@@ -25,6 +22,12 @@ namespace CommLib
         SOFTWAREPKG = Deploy,
         TASKQUEUE_APPLICATIOON = Deploy,
         RENAMEAGENT = RenameAgent,
+        // a licence key for an offline agent: queued by Service1 as ChangeAddress, kept per product by TaskQueueMgr
+        // (SoftwareLicense), replayed by CheckQueueWorkItem (SWIGNORE_SN)
+        ChangeAddress = SoftwareLicense,
+        SWIGNORE_SN = SoftwareLicense,
+        // the mail setting for an offline agent: queued by Service1 as AdvancedSettings, replayed by CheckQueueWorkItem (EMAIL)
+        EMAIL = AdvancedSettings,
         ASSET = TaskQueueCategory_AgentTask,
     }
 }
