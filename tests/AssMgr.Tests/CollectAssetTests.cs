@@ -16,6 +16,17 @@ namespace AssMgr.Tests
         private const string Uninstall = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
 
         [Fact]
+        public void GetAssetInfo_WithDiagnostics_ReadsTheBiosTestResults()
+        {
+            AssetInfo asset = new AssetInfo(false);
+            asset.GetAssetInfo(true);
+
+            Diagnostic diagnostic = Assert.Single(asset.Diagnostics);
+            Assert.Equal("PASS", diagnostic.MEM);
+            Assert.Equal("NOTCOMPLETE", diagnostic.HDDLong);
+        }
+
+        [Fact]
         public void GetAssetInfo_ReadsSystemHardwareAndFirstBootFromWmi()
         {
             AssetInfo asset = new AssetInfo(false);

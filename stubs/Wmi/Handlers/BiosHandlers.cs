@@ -137,7 +137,7 @@ namespace System.Management
 
         public override void Invoke(ManagementObject instance, string methodName, ManagementBaseObject inParams, ManagementBaseObject outParams)
         {
-            string property = BiosState.PasswordProperty(inParams["Command"]);
+            string property = methodName.EndsWith("Password") ? BiosState.PasswordProperty(inParams["Command"]) : null;
             switch (methodName)
             {
                 case "CheckPassword":
@@ -150,6 +150,25 @@ namespace System.Management
                         return;
                     }
                     BiosState.Bios[property] = BiosState.Password(inParams["NewPasswordLen"], inParams["NewPassword"]);
+                    break;
+                case "SetAlririoDiagnostic":
+                    // the BIOS runs a requested test at the next boot; only the clean-up (SetCommand 0) changes the results now
+                    if (Convert.ToUInt32(inParams["SetCommand"]) == 0)
+                    {
+                        instance["MemResult"] = 0u;
+                        instance["HddResult"] = 0u;
+                    }
+                    break;
+                case "GetAlririoDiagnosticStatus":
+                    uint command = Convert.ToUInt32(inParams["GetCommand"]);
+                    if (command == 0)
+                    {
+                        outParams["Capability"] = instance["DiagCapability"];
+                    }
+                    else
+                    {
+                        outParams["Result"] = instance[command == 1 ? "MemResult" : "HddResult"];
+                    }
                     break;
             }
         }
