@@ -93,38 +93,44 @@ namespace WcfConsoleService.Tests
     {
         public readonly string UUID = Guid.NewGuid().ToString().ToUpper();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "AgentJobsAgent_" + Guid.NewGuid().ToString("N"));
+        private readonly ProcessStartInfo _psi;
         private Process _process;
 
-        /// <summary>A new agent; with authKey, one paired with the console of that key, in General.db.</summary>
-        public Agent(string name, string pfx, string authKey = null, bool second = false, string pairAnswer = "Accept")
+        /// <summary>A new agent (started unless start is false; settings: more Key=value); with authKey, one paired with the console of that key, in General.db.</summary>
+        public Agent(string name, string pfx, string authKey = null, bool second = false, string pairAnswer = "Accept",
+            string mac = null, string settings = "", bool start = true)
         {
+            mac = mac ?? (second ? "00-11-22-33-44-02" : "00-11-22-33-44-01");
             Directory.CreateDirectory(Folder);
             if (authKey != null)
             {
                 File.WriteAllText(Path.Combine(Folder, "AuthKey.txt"), authKey);
-                BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath()).AddAgent(new AgentInfo(UUID, Mac(second), name, DateTime.Now, DateTime.Now));
+                BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath()).AddAgent(new AgentInfo(UUID, mac, name, DateTime.Now, DateTime.Now));
             }
             string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                 "../../../../../stubs/Agent/bin/Debug/net48/AgentStandIn.exe"));
-            ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format(
-                "\"{0}\" CertFile=\"{1}\" UUID={2} Name={3} MAC={4} StateFolder=\"{5}\" PairAnswer={6} OnlineInterval=0{7}",
-                exe, pfx, UUID, name, Mac(second), Folder, pairAnswer,
-                second ? " ListenAddress=127.0.0.2 SNMPLib.ListenAddress=127.0.0.2" : ""))
+            _psi = new ProcessStartInfo("mono", string.Format(
+                "\"{0}\" CertFile=\"{1}\" UUID={2} Name={3} MAC={4} StateFolder=\"{5}\" PairAnswer={6} OnlineInterval=0{7} {8}",
+                exe, pfx, UUID, name, mac, Folder, pairAnswer,
+                second ? " ListenAddress=127.0.0.2 SNMPLib.ListenAddress=127.0.0.2" : "", settings))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 WorkingDirectory = Folder
             };
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            _process = Process.Start(psi);
-            _process.OutputDataReceived += (s, e) => { };
-            _process.BeginOutputReadLine();
+            _psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            if (start)
+            {
+                Start();
+            }
         }
 
-        private static string Mac(bool second)
+        public void Start()
         {
-            return second ? "00-11-22-33-44-02" : "00-11-22-33-44-01";
+            _process = Process.Start(_psi);
+            _process.OutputDataReceived += (s, e) => { };
+            _process.BeginOutputReadLine();
         }
 
         /// <summary>A line on the agent's standard input: online, diag snmp, diag wcf.</summary>

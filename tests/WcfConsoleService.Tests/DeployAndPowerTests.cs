@@ -31,7 +31,7 @@ namespace WcfConsoleService.Tests
 
         private List<LogbookEntry> AgentLog()
         {
-            return ServiceWithAgent.Logbook().Where(e => e.UUID == _env.AgentUUID).ToList();
+            return AgentConsole.Logbook(_env.AgentUUID);
         }
 
         /// <summary>The agent's system info, as its asset brought it, says 64 bit Windows 7.</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Cert;
@@ -20,11 +19,9 @@ namespace WcfConsoleService.Tests
         public const string AgentName = "PC-AGENT";
         public const string AgentMAC = "00-11-22-33-44-66";
         public const string BiosPassword = "bios-pw";
-        public readonly string AgentUUID = Guid.NewGuid().ToString().ToUpper();
         public readonly ConsoleService Service = new ConsoleService();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "WcfConsoleServiceAgent_" + Guid.NewGuid().ToString("N"));
-        private readonly string _pfx;
-        private Process _agent;
+        private readonly Agent _agent;
 
         public ServiceWithAgent() : this(true)
         {
@@ -32,13 +29,12 @@ namespace WcfConsoleService.Tests
 
         protected ServiceWithAgent(bool agentOnline)
         {
-            Directory.CreateDirectory(StateFolder);
-            _pfx = Path.Combine(Folder, "console.pfx");
-            new CertClass().GenerateCert(_pfx);
-            new CertClass().ImportCert(_pfx);
+            Directory.CreateDirectory(Folder);
+            string pfx = Path.Combine(Folder, "console.pfx");
+            new CertClass().GenerateCert(pfx);
+            new CertClass().ImportCert(pfx);
             BRAVATRAFactory.CreateMachineKey(CommDef.DBPath()).Insert(new MachineKey(AuthKey, "hint"));
-            BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath()).AddAgent(new AgentInfo(AgentUUID, AgentMAC, AgentName, DateTime.Now, DateTime.Now));
-            File.WriteAllText(Path.Combine(StateFolder, "AuthKey.txt"), AuthKey);
+            _agent = new Agent(AgentName, pfx, AuthKey, mac: AgentMAC, settings: "BiosPassword=" + BiosPassword, start: false);
 
             Service.Start();
             Service.OpenUI();
@@ -48,27 +44,15 @@ namespace WcfConsoleService.Tests
             }
         }
 
-        public string StateFolder { get { return Path.Combine(Folder, "agent"); } }
+        public string AgentUUID { get { return _agent.UUID; } }
+
+        public string StateFolder { get { return _agent.Folder; } }
 
         /// <summary>Starts the agent stand-in and waits until the service has it online.</summary>
         public void StartAgent()
         {
-            string exe = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
-                "../../../../../stubs/Agent/bin/Debug/net48/AgentStandIn.exe"));
-            ProcessStartInfo psi = new ProcessStartInfo("mono", string.Format("\"{0}\" CertFile=\"{1}\" UUID={2} Name={3} MAC={4} StateFolder=\"{5}\" BiosPassword={6} OnlineInterval=0",
-                exe, _pfx, AgentUUID, AgentName, AgentMAC, StateFolder, BiosPassword))
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                WorkingDirectory = Folder
-            };
-            psi.EnvironmentVariables["MONO_IOMAP"] = "all";
-            _agent = Process.Start(psi);
-            _agent.OutputDataReceived += (s, e) => { };
-            _agent.BeginOutputReadLine();
-
-            if (!ConsoleService.WaitUntil(() => Logbook().Any(e => e.UUID == AgentUUID && e.LogAction == LogbookAction.Online), 60))
+            _agent.Start();
+            if (!AgentConsole.Logged(AgentUUID, e => e.LogAction == LogbookAction.Online, 60))
             {
                 throw new InvalidOperationException("the agent did not come online");
             }
@@ -77,8 +61,7 @@ namespace WcfConsoleService.Tests
         /// <summary>Has the agent send "Agent online" again.</summary>
         public void AnnounceOnline()
         {
-            _agent.StandardInput.WriteLine("online");
-            _agent.StandardInput.Flush();
+            _agent.Say("online");
         }
 
         /// <summary>The commands the agent stand-in answered (its Commands.txt), each "call command -> answer".</summary>
@@ -93,30 +76,9 @@ namespace WcfConsoleService.Tests
             return ConsoleService.WaitUntil(() => AgentCommands().Contains(line), seconds);
         }
 
-        /// <summary>The logbook as the service has written it (read again while the service is rewriting the file).</summary>
-        public static List<LogbookEntry> Logbook()
-        {
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    return LogbookFactory.GetLogbookMgr(CommDef.DBPath()).Get();
-                }
-                catch (System.Xml.XmlException) when (i < 20)
-                {
-                    System.Threading.Thread.Sleep(100);
-                }
-            }
-        }
-
         public void Dispose()
         {
-            if (_agent != null)
-            {
-                _agent.Kill();
-                _agent.WaitForExit();
-                _agent.Dispose();
-            }
+            _agent.Dispose();
             Service.Dispose();
             Directory.Delete(Folder, true);
         }
