@@ -226,6 +226,27 @@ namespace WcfConsoleService.Tests
         }
 
         [Fact]
+        public void WeeklyAndMonthlyTasks_AreRegisteredWithTheirChosenDays()
+        {
+            // As Window_Task writes them: one flag a week day (Monday first) or a month day (1st … 31st, then Last).
+            TaskData weekly = Tasks.Add("Weekly", TaskXMLParserConst.ActionType.ShutDown);
+            weekly.trigertype = TaskXMLParserConst.TrigerType.WeekDay;
+            weekly.listDays = new List<int> { 1, 0, 1, 0, 1, 0, 0 };
+            TaskData monthly = Tasks.Add("Monthly", TaskXMLParserConst.ActionType.ShutDown);
+            monthly.trigertype = TaskXMLParserConst.TrigerType.MonthDay;
+            monthly.listDays = new List<int>(new int[32]) { [0] = 1, [14] = 1, [31] = 1 };
+            foreach (TaskData task in new[] { weekly, monthly })
+            {
+                TaskSchedulerXMLFactory.GetTaskScheduleXMLMgr(CommDef.DBPath()).Edit(task);
+                _svc.Send("Remote_Task_Add", task.GUID);
+                Assert.Equal(new List<string> { "Remote_Task_Add_OK", task.GUID }, _svc.WaitForReply("Remote_Task_Add_OK"));
+            }
+
+            Assert.EndsWith(" Days=1010100", TaskScheduler.TaskStore.Find("Weekly_" + weekly.GUID).Schedule);
+            Assert.EndsWith(" Days=1,15,Last", TaskScheduler.TaskStore.Find("Monthly_" + monthly.GUID).Schedule);
+        }
+
+        [Fact]
         public void TaskSchedulerTriger_OfAReportTask_WritesTheAssetReportAndUpdatesTheTask()
         {
             TaskData task = Tasks.Add("Report", TaskXMLParserConst.ActionType.GenerateAssetReport, _tmp);

@@ -113,8 +113,6 @@ namespace WcfConsoleService
                     this.nFreq = 1;
                     break;
                 case TaskXMLParserConst.TrigerType.WeekDay:
-                    this.nFreq = 2;
-                    break;
                 case TaskXMLParserConst.TrigerType.EVERYDAY:
                     this.nFreq = 3;
                     break;
