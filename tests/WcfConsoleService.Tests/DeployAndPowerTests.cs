@@ -201,7 +201,9 @@ namespace WcfConsoleService.Tests
             {
                 Assert.True(ConsoleService.WaitUntil(() => _env.AgentCommands().Skip(before).Any(c => c.StartsWith(command)), 30), command);
             }
-            Assert.True(ConsoleService.WaitUntil(() => Directory.GetFiles(Path.Combine(_env.StateFolder, "Files", WcfCmd._CMD_SetFileType_SoftwarePackage))
+            // The service sends TrySoftwareDeployment before the package file, so its folder may not be there yet.
+            string packages = Path.Combine(_env.StateFolder, "Files", WcfCmd._CMD_SetFileType_SoftwarePackage);
+            Assert.True(ConsoleService.WaitUntil(() => Directory.Exists(packages) && Directory.GetFiles(packages)
                 .Any(f => File.GetLastWriteTime(f) > DateTime.Now.AddMinutes(-1)), 30));
             foreach (TaskData task in tasks)
             {
