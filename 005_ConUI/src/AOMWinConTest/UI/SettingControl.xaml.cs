@@ -278,6 +278,7 @@ namespace ConUI
             }
             TextBlock_DataMigration_ExportDesc.Text = MUISetting.GetMUIString("t_Migration_ExportData").Replace("0", product_name);
             Button_DataMigration_Export.Content = MUI_Export;
+            Button_DataMigration_Import.Content = MUI_Import;
 
             //Cert
             TextBlock_Cert_Title.Text = MUI_Cert_Title;
@@ -442,7 +443,7 @@ namespace ConUI
                 List<string> listQuery_SM = new List<string>();
                 listQuery_SM.Add("Remote_CreateShortcut");
                 listQuery_SM.Add(startmenu_path + "\\Programs\\Startup" + @"\" + Window1._Caption + ".lnk");
-                listQuery_SM.Add(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\ConLauncher.exe");
+                listQuery_SM.Add(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\ConUI.exe");
                 listQuery_SM.Add(Window1._Caption);
                 listQuery_SM.Add(Window1._IamgePath + "AP_ICON.ico");
                 try

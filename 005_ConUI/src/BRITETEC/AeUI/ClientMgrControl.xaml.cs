@@ -3694,7 +3694,11 @@ namespace ConUI
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            rmtObj.ServerMessageReceived -= MessageReceivedFromConSvc;
+            // Window1 keeps this page and swaps it out of view: its replies must still come until the console closes
+            if (Window1._IsUIClosing)
+            {
+                rmtObj.ServerMessageReceived -= MessageReceivedFromConSvc;
+            }
         }
         #region ListView style
         #region UserControl_Viewbox Event

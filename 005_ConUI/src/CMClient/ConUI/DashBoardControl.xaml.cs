@@ -2240,33 +2240,13 @@ namespace ConUI
 
                 try
                 {
-                    //send "add" command to ConSvc
-                    if (null != rmobj_Svc)
-                    {
-                        foreach (KeyValuePair<string, RemoteAgentInfo> kvp in _pair_list)
-                        {
-                            List<string> _parameter = new List<string>();
-                            _parameter.Add("AgentAdd");
-                            _parameter.Add(kvp.Key);
-                            _parameter.Add(kvp.Value.ComputerName);
-
-                            try
-                            {
-                                Window1._Log.WriteLog(LogMgr.LogLevel.DEBUG, string.Format("[DashBoardControl] Pair_Click(): Send pair request to ConSvc:{0}, {1}", kvp.Key, kvp.Value.ComputerName));
-                                rmobj_Svc.SendMessageToServer(_parameter);
-                            }
-                            catch (Exception ex)
-                            {
-                                Window1._Log.WriteLog(LogMgr.LogLevel.ERROR, "[DashBoardControl] Pair_Click(): " + ex.Message + ex.Source);
-                            }
-                        }
-                    }
-                    else
-                    {
-                        Window1._Log.WriteLog(LogMgr.LogLevel.WARN, "[DashBoardControl] Pair_Click() - Cannot send command to ConSvc");
-                    }
+                    //Window_Paring sends "add" command to ConSvc and takes the answered clients out of the pair list
+                    Window_Paring _paring = new Window_Paring(Window1._PairList);
+                    _paring.Owner = Window.GetWindow(this);
+                    _paring.ShowDialog();
                     Window1._Log.WriteLog(LogMgr.LogLevel.DEBUG, "[DashBoardControl] Pair_Click() - done");
                     this.UpdateNewComputerEvent();
+                    this.UpadteClientStatus();
 
                 }
                 catch (Exception ex)
@@ -2276,8 +2256,6 @@ namespace ConUI
                 this.DrawListviewItemGrid(ref this.ListView_Event_NewComputer);
                 CheckBox_NewComputer_SelectAll.IsChecked = false;
                 Button_Pair.IsEnabled = false;
-                Window_Msg msg = new Window_Msg(MsgDef.MsgEnum.PairRequestSent, MsgDef.MsgType.Success, new List<string>());
-                msg.ShowDialog();
             }
             else
             {

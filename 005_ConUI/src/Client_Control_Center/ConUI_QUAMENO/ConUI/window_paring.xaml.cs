@@ -128,6 +128,7 @@ namespace ConUI
 						lsM = new List<string>();
 						lsM.Add("AgentAdd");
 						lsM.Add(kp.Key);
+						lsM.Add(kp.Value.ComputerName);
 
 						try
 						{
