@@ -23,7 +23,7 @@ namespace ConUI
     /// RomoteObjClt as "Client" on "SMB IT Console ClientToServer Channel" (the service calls it with its replies)
     /// and sends to the service's RomoteObjSvr ("Server" on "SMB IT Console ServerToClient Channel").
     /// It keeps the agent lists the service sends, holds the settings every screen reads, and shows the pages
-    /// (dashboard, clients, asset, policy, software, settings), joining them through its delegates.
+    /// (dashboard, clients, asset, policy, software, task schedule, settings), joining them through its delegates.
     /// </summary>
     public partial class Window1 : Window
     {
@@ -77,6 +77,7 @@ namespace ConUI
         private AssetControl _Asset;
         private SysProfileControl _SysProfile;
         private SoftwareControl _Software;
+        private TaskControl _Task;
         private SettingControl _Setting;
 
         public Window1()
@@ -93,6 +94,7 @@ namespace ConUI
             Button_Asset.Content = MUISetting.GetMUIString("t_AssetStatus");
             Button_SysProfile.Content = MUISetting.GetMUIString("t_Policy");
             Button_Software.Content = MUISetting.GetMUIString("MUI_SWD_Title");
+            Button_Task.Content = MUISetting.GetMUIString("t_TskSchedule");
             Button_Setting.Content = MUISetting.GetMUIString("T_AdminSetting");
 
             ConnectToConSvc();
@@ -102,6 +104,7 @@ namespace ConUI
             _Asset = new AssetControl(rmobj_Server);
             _SysProfile = new SysProfileControl(rmobj_Server, ApplyPolicyTo);
             _Software = new SoftwareControl(ApplySoftwareTo);
+            _Task = new TaskControl();
             _Setting = new SettingControl(ClientIsImported, NotificationIsChanged);
 
             InputManager.Current.PostProcessInput += (s, e) =>
@@ -244,6 +247,16 @@ namespace ConUI
                             ok ? MsgDef.MsgType.Success : MsgDef.MsgType.Warning, new List<string>());
                         win.ShowDialog();
                     }
+                    else if (msg[0].StartsWith("Remote_Task_") && msg.Count > 1)
+                    {
+                        _Task.TaskReplied(msg[0], msg[1]);
+                    }
+                    else if (msg[0].Equals("Remote_AMTGetVersion_OK") || msg[0].Equals("Remote_AMTGetVersion_Fail"))
+                    {
+                        bool ok = msg[0].Equals("Remote_AMTGetVersion_OK");
+                        new Window_Msg(ok ? MsgDef.MsgEnum.IntelAMTUpdateVersion_OK : MsgDef.MsgEnum.IntelAMTUpdateVersion_Fail,
+                            ok ? MsgDef.MsgType.Success : MsgDef.MsgType.Warning, new List<string>()).ShowDialog();
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -323,6 +336,7 @@ namespace ConUI
             else if (sender == Button_Asset) ShowPage(_Asset);
             else if (sender == Button_SysProfile) ShowPage(_SysProfile);
             else if (sender == Button_Software) ShowPage(_Software);
+            else if (sender == Button_Task) ShowPage(_Task);
             else if (sender == Button_Setting) ShowPage(_Setting);
         }
         #endregion

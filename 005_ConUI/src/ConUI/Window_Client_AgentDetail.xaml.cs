@@ -335,6 +335,7 @@ namespace ConUI
 
             TextBlock_Name.Text = MUI_ComputerName + ": " + name;
             button_Save.Content = MUI_Save;
+            button_IntelAMT.Content = CommLib.MUISetting.GetMUIString("t_W_EditIntelAMT");
 
             Tab_SysInfo.Header = MUI_SystemInfo;
             Tab_Hardware.Header = MUI_Hardware;
@@ -1988,6 +1989,26 @@ namespace ConUI
             catch (Exception ex) 
             {
                 Window1._Log.WriteLog(LogMgr.LogLevel.Error, "[Window_Client_AgentDetail] button_Save_Click(): " + ex.Message + ex.Source);
+            }
+        }
+
+        /// <summary>Edits the client's Intel AMT username and password; after a save the service reads the AMT version with them (Window1 shows its reply).</summary>
+        private void button_IntelAMT_Click(object sender, RoutedEventArgs e)
+        {
+            Window_ChangeAMTSettings win = new Window_ChangeAMTSettings(_UUID, _AMT_Version, _AMT_Username, _AMT_Password);
+            win.Owner = this;
+            if (true == win.ShowDialog())
+            {
+                _AMT_Username = win.TextBox_Username.Text;
+                _AMT_Password = win.TextBox_Password.Text;
+                try
+                {
+                    rmobj_Svc.SendMessageToServer(new List<string>() { "Remote_AMTGetVersion", _UUID });
+                }
+                catch (Exception ex)
+                {
+                    Window1._Log.WriteLog(LogMgr.LogLevel.Error, "[Window_Client_AgentDetail] button_IntelAMT_Click(): " + ex.Message + ex.Source);
+                }
             }
         }
         #endregion
