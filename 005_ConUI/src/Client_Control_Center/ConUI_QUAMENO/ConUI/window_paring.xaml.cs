@@ -279,7 +279,8 @@ namespace ConUI
 
 					if (_PairList.ContainsKey(msg[1]))
 					{
-						if (msg[0].Equals("AgentAddSuccess"))
+						// AgentRefreshFail: paired, but its asset could not be read (AddNewAgent)
+						if (msg[0].Equals("AgentAddSuccess") || msg[0].Equals("AgentRefreshFail"))
 						{
 							#region dealing the Remote_AgentAddSuccess message
 							ThreadStart thd = new ThreadStart(delegate()
