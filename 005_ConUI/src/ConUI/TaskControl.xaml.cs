@@ -94,12 +94,12 @@ namespace ConUI
                 // the service removed the system's task (named from this entry); the entry goes now
                 taskMgr.DeleteByGUID(strGUID);
             }
-            else if (task != null && (strReply.Equals("Remote_Task_Enable_OK") || strReply.Equals("Remote_Task_Disable_OK")))
+            else if (strReply.Equals("Remote_Task_Enable_OK") || strReply.Equals("Remote_Task_Disable_OK"))
             {
                 task.Enable = strReply.Equals("Remote_Task_Enable_OK");
                 taskMgr.Edit(task);
             }
-            else if (task != null && strReply.Equals("Remote_Task_Delete_Failed"))
+            else if (strReply.Equals("Remote_Task_Delete_Failed"))
             {
                 new Window_Msg(MsgDef.MsgEnum.Client_DeleteAgent_Fail, MsgDef.MsgType.Warning, new List<string>() { task.Name }).ShowDialog();
             }
