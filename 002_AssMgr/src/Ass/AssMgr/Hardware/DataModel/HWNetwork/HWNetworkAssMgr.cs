@@ -191,7 +191,7 @@ namespace AssMgr
                 }
                 listSrc = listRet;
             }
-            return listRet;
+            return listSrc;
         }
 
         /// <summary>
