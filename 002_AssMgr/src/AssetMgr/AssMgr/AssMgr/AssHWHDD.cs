@@ -24,6 +24,9 @@ namespace AssMgr
 			}
 			else if (_eSort == AssHardwareHDDSortCriterion.Size)
 			{
+				double d1, d2;
+				if (double.TryParse(obj1.SizeGB, out d1) && double.TryParse(obj2.SizeGB, out d2))
+					return d1.CompareTo(d2);
 				return (obj1.SizeGB.CompareTo(obj2.SizeGB));
 			}
 			else if (_eSort == AssHardwareHDDSortCriterion.Type)
