@@ -20,6 +20,11 @@ namespace AssMgr
 		{
 			if (_eSort == AssHardwareRAMSortCriterion.TotalSize)
 			{
+				double dSize1, dSize2;
+				if (double.TryParse(obj1.TotalSizeMB, out dSize1) && double.TryParse(obj2.TotalSizeMB, out dSize2))
+				{
+					return dSize1.CompareTo(dSize2);
+				}
 				return (obj1.TotalSizeMB.CompareTo(obj2.TotalSizeMB));
 			}
 			else if (_eSort == AssHardwareRAMSortCriterion.Slot)
