@@ -27,6 +27,9 @@ namespace AssMgr
 			}
 			else if (_eSort == AssHardwareVGASortCriterion.RAM)
 			{
+				double n1, n2;
+				if (double.TryParse(obj1.SizeMB, out n1) && double.TryParse(obj2.SizeMB, out n2))
+					return n1.CompareTo(n2);
 				return (obj1.SizeMB.CompareTo(obj2.SizeMB));
 			}
 			else if (_eSort == AssHardwareVGASortCriterion.ComputerName)
