@@ -119,7 +119,12 @@ namespace WcfConsoleService
                 SendSNMPConsoleOnline();
 
                 // check managed
-                foreach (KeyValuePair<string, RemoteAgentInfo> kvp in agentList)
+                List<KeyValuePair<string, RemoteAgentInfo>> managedAgents;
+                lock (agentList)
+                {
+                    managedAgents = new List<KeyValuePair<string, RemoteAgentInfo>>(agentList);
+                }
+                foreach (KeyValuePair<string, RemoteAgentInfo> kvp in managedAgents)
                 {
                     _Log.WriteLog(LogLevel.DEBUG, string.Format("[Online Check Timer] ComputerName: {0}, UUID: {1}, IsOnline: {2}, try to check status",
                         kvp.Value.ComputerName, kvp.Key, kvp.Value.IsOnline.ToString()));
@@ -147,6 +152,8 @@ namespace WcfConsoleService
             DateTime nowTime = DateTime.Now;
 
             // Check overdue
+            lock (UnManagedagentList)
+            {
             foreach (KeyValuePair<string, RemoteAgentInfo> kvp in UnManagedagentList)
             {
                 if ( (nowTime - kvp.Value.LoginTime) >= tsThreshold )
@@ -166,6 +173,7 @@ namespace WcfConsoleService
                     _Log.WriteLog(LogLevel.DEBUG, string.Format("GetOverdueUnmanagedAgents - UUID: {0} remove it from UnManagedagentList", kvp.Key));
                     UnManagedagentList.Remove(kvp.Key);
                 }
+            }
             }
 
             return result;
@@ -401,7 +409,7 @@ namespace WcfConsoleService
                 SendOnlineMessageToClient(agentList);
                 SendOnlineMessageToClient(UnManagedagentList);
 
-                UnManagedagentList.Clear();
+                lock (UnManagedagentList) UnManagedagentList.Clear();
             }
         }
 
@@ -411,8 +419,8 @@ namespace WcfConsoleService
             {
                 _Log.WriteLog(LogLevel.DEBUG, "OnStop()");
 
-                agentList.Clear();
-                UnManagedagentList.Clear();
+                lock (agentList) agentList.Clear();
+                lock (UnManagedagentList) UnManagedagentList.Clear();
 
                 _SNMPagent = null;
 
@@ -506,7 +514,7 @@ namespace WcfConsoleService
                 props["portName"] = "SMB IT Console ServerToClient Channel";
                 props["authorizedGroup"] = securityIdentifier.Translate(typeof(NTAccount)).ToString();
 
-                receiverFormatter.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+                receiverFormatter.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
 
                 serviceChannel = new IpcChannel(props, serverFormatter, receiverFormatter);
                 ChannelServices.RegisterChannel(serviceChannel, false);
@@ -540,7 +548,7 @@ namespace WcfConsoleService
                 props["portName"] = "SMB IT Console ServerToTaskClient Channel";
                 props["authorizedGroup"] = securityIdentifier.Translate(typeof(NTAccount)).ToString();
 
-                receiverFormatter.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+                receiverFormatter.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
 
                 serviceTaskChannel = new IpcChannel(props, serverFormatter, receiverFormatter);
                 ChannelServices.RegisterChannel(serviceTaskChannel, false);
@@ -821,7 +829,11 @@ namespace WcfConsoleService
                             {
                                 System.IO.Directory.CreateDirectory(CommDef.DBPath() + "\\Policy");
                             }
-                            System.IO.File.Copy(CommandMsg[2], CommDef.DBPath() + "\\Policy\\" + CommandMsg[1] + ".scr", true);
+                            string scrName = System.IO.Path.GetFileName(CommandMsg[1]);
+                            if (System.IO.Path.GetExtension(CommandMsg[2]).Equals(".scr", StringComparison.OrdinalIgnoreCase))
+                            {
+                                System.IO.File.Copy(CommandMsg[2], CommDef.DBPath() + "\\Policy\\" + scrName + ".scr", true);
+                            }
                         }
                         catch (Exception exc)
                         {
@@ -833,7 +845,7 @@ namespace WcfConsoleService
                         _Log.WriteLog(LogLevel.DEBUG, "Remote_Policy_DeleteScreenSaver, name:" + CommandMsg[1]);
                         try
                         {
-                            System.IO.File.Delete(CommDef.DBPath() + "\\Policy\\" + CommandMsg[1] + ".scr");
+                            System.IO.File.Delete(CommDef.DBPath() + "\\Policy\\" + System.IO.Path.GetFileName(CommandMsg[1]) + ".scr");
                         }
                         catch (Exception exc)
                         {
@@ -853,7 +865,10 @@ namespace WcfConsoleService
                             string cutstr = CommandMsg[2].Replace(tmpstr + "\\", "");
                             string cutstr1 = cutstr.Remove(0, cutstr.LastIndexOf("."));
 
-                            System.IO.File.Copy(CommandMsg[2], CommDef.DBPath() + "\\Policy\\" + CommandMsg[1] + cutstr1, true);
+                            if (new List<string> { ".jpg", ".jpeg", ".bmp", ".dib", ".png", ".gif" }.Contains(cutstr1.ToLower()))
+                            {
+                                System.IO.File.Copy(CommandMsg[2], CommDef.DBPath() + "\\Policy\\" + System.IO.Path.GetFileName(CommandMsg[1]) + cutstr1, true);
+                            }
                         }
                         catch (Exception exc)
                         {
@@ -865,6 +880,7 @@ namespace WcfConsoleService
                         _Log.WriteLog(LogLevel.DEBUG, "Remote_Policy_DeleteWallpaper, name:" + CommandMsg[1]);
                         try
                         {
+                            CommandMsg[1] = System.IO.Path.GetFileName(CommandMsg[1]);
                             if (System.IO.File.Exists(CommDef.DBPath() + "\\Policy\\" + CommandMsg[1] + ".jpg"))
                             {
                                 System.IO.File.Delete(CommDef.DBPath() + "\\Policy\\" + CommandMsg[1] + ".jpg");
@@ -1082,6 +1098,7 @@ namespace WcfConsoleService
                                 {
                                     if (pair.Value.IsOnline)
                                     {
+                                        agentIPv4 = new List<string>();
                                         agentIPv4.Add(pair.Value.IPv4Address);
 
                                         WcfFunc_CmdA mCmdWorkItemHDDLong = new WcfFunc_CmdA(agentIPv4, _AuthKey, pair.Value.UUID,
@@ -1309,7 +1326,7 @@ namespace WcfConsoleService
                             {
                                 if (!(agentList.ContainsKey(iter.UUID)))
                                 {
-                                    agentList.Add(iter.UUID, new RemoteAgentInfo()
+                                    lock (agentList) agentList.Add(iter.UUID, new RemoteAgentInfo()
                                     {
                                         UUID = iter.UUID,
                                         ComputerName = iter.ComputerName,
@@ -1634,7 +1651,7 @@ namespace WcfConsoleService
                 }
                 else
                 {
-                    UnManagedagentList.Add(remotedata.UUID, new RemoteAgentInfo()
+                    lock (UnManagedagentList) UnManagedagentList.Add(remotedata.UUID, new RemoteAgentInfo()
                     {
                         UUID = remotedata.UUID,
                         ComputerName = remotedata.ComputerName,
@@ -1656,7 +1673,7 @@ namespace WcfConsoleService
             {
                 _Log.WriteLog(LogLevel.DEBUG, string.Format("AddManagedAgentToDictionaryForce() didn't contain UUID: {0}, force to add", remotedata.UUID));
 
-                agentList.Add(remotedata.UUID, new RemoteAgentInfo()
+                lock (agentList) agentList.Add(remotedata.UUID, new RemoteAgentInfo()
                 {
                     UUID = remotedata.UUID,
                     ComputerName = remotedata.ComputerName,
@@ -1698,7 +1715,7 @@ namespace WcfConsoleService
             {
                 if (agentList.ContainsKey(strUUID))
                 {
-                    agentList.Remove(strUUID);
+                    lock (agentList) agentList.Remove(strUUID);
                 }
 
                 if (UnCertificatedUUIDList.Contains(strUUID))
@@ -1879,11 +1896,11 @@ namespace WcfConsoleService
                 _Log.WriteLog(LogLevel.DEBUG, string.Format("MoveUnmanageddToManaged() {0} is existed in UnManagedagentList", strUUID));
                 if (agentList.ContainsKey(strUUID))
                 {
-                    agentList[strUUID] = (RemoteAgentInfo) UnManagedagentList[strUUID].Clone();
+                    lock (agentList) agentList[strUUID] = (RemoteAgentInfo) UnManagedagentList[strUUID].Clone();
                 }
                 else
                 {
-                    agentList.Add(strUUID, (RemoteAgentInfo)UnManagedagentList[strUUID].Clone());
+                    lock (agentList) agentList.Add(strUUID, (RemoteAgentInfo)UnManagedagentList[strUUID].Clone());
                 }
                 agentList[strUUID].ManagedType = Managed.Managed;
 
@@ -1899,7 +1916,7 @@ namespace WcfConsoleService
 
                 }
 
-                UnManagedagentList.Remove(strUUID);
+                lock (UnManagedagentList) UnManagedagentList.Remove(strUUID);
             }
             else
             {
@@ -1913,7 +1930,7 @@ namespace WcfConsoleService
             if (UnManagedagentList.ContainsKey(remoteData.UUID))
             {
                 _Log.WriteLog(LogLevel.DEBUG, string.Format("CopyAgentDataIntoManaged() {0} is existed in UnManagedagentList", remoteData.UUID));
-                UnManagedagentList.Remove(remoteData.UUID);
+                lock (UnManagedagentList) UnManagedagentList.Remove(remoteData.UUID);
             }
             else
             {
@@ -1923,12 +1940,12 @@ namespace WcfConsoleService
             if (agentList.ContainsKey(remoteData.UUID))
             {
                 _Log.WriteLog(LogLevel.DEBUG, string.Format("CopyAgentDataIntoManaged() {0} is existed in agentList", remoteData.UUID));
-                agentList[remoteData.UUID] = remoteData;
+                lock (agentList) agentList[remoteData.UUID] = remoteData;
             }
             else
             {
                 _Log.WriteLog(LogLevel.DEBUG, string.Format("CopyAgentDataIntoManaged() {0} is existed in agentList", remoteData.UUID));
-                agentList.Add(remoteData.UUID, remoteData);
+                lock (agentList) agentList.Add(remoteData.UUID, remoteData);
             }
             agentList[remoteData.UUID].ManagedType = Managed.Managed;
         }
