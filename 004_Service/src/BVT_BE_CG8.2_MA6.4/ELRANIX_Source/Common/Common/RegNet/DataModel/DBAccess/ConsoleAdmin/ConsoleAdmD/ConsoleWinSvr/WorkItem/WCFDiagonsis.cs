@@ -91,7 +91,10 @@ namespace WcfConsoleService
 
                 try
                 {
-                    InitWCF();
+                    if (!InitWCF())
+                    {
+                        throw new System.ServiceModel.Security.SecurityNegotiationException("WCFDiagnosis - InitWCF() failed, no usable certificate");
+                    }
 
                     List<string> ListEncryptStr = new List<string>();
                     ListEncryptStr.Add(WcfBase.WcfBasicFunc.EncryptTxt(CAComm.WcfCmd._CMD_DiagnosisWCF, UUID));
