@@ -35,11 +35,25 @@ namespace WcfConsoleService
             {
                 mut.WaitOne();
 
-                base.doAction();
-                List<string> Options = new List<string>();
-                Options.Add(_list[0]);
-                Options.Add(_list[1]);
-                LogbookEntry logBook = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.GENERATE_SW_LIC_KEY, LogbookResult.FAIL, Options);
+                LogbookEntry logBook;
+                try
+                {
+                    base.doAction();
+                    List<string> Options = new List<string>();
+                    Options.Add(_list[0]);
+                    Options.Add(_list[1]);
+                    logBook = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.GENERATE_SW_LIC_KEY, LogbookResult.FAIL, Options);
+                }
+                catch (Exception ex)
+                {
+                    _log.WriteLog(LogLevel.ERROR, string.Format("DeploySWLicKey - doAction() ExMsg: {0}, Stack: {1}", ex.Message, ex.StackTrace));
+                    mut.ReleaseMutex();
+                    if (myRemote != null)
+                    {
+                        myRemote.Invoke(new List<string>() { "DeploySoftwareLicenseKeyFailed", UUID });
+                    }
+                    return;
+                }
                 List<string> param = new List<string>();
                 try
                 {
