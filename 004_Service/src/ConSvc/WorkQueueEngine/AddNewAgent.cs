@@ -275,7 +275,7 @@ namespace WcfConsoleService
 
                         strRemote.Add(this.UUID);
 
-                        if (withoutApprove && null != notifyUIAgent)
+                        if (withoutApprove && null != notifyUIAgent && strReturn.Equals("Pair_ACCEPT"))
                         {
                             notifyUIAgent(new RemoteAgentInfo()
                                 {
