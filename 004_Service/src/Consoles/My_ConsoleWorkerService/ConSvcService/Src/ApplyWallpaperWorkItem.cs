@@ -127,7 +127,9 @@ namespace WcfConsoleService
                 string FileExtended = strSourceFileName.Substring(strSourceFileName.LastIndexOf("."));
                 string TmpFileToSend = string.Format("{0}_{1}.{2}", FileNameWithoutExtended, this.UUID, FileExtended);
                 string FileNameWithouPath = strSourceFileName.Substring(strSourceFileName.LastIndexOf("\\") + 1);
-                File.Copy(strSourceFileName, TmpFileToSend);
+                File.Copy(strSourceFileName, TmpFileToSend, true);
+                try
+                {
 
                 #region Send File
                 List<String> query = new List<string>();
@@ -165,9 +167,13 @@ namespace WcfConsoleService
                     }
                 }
                 #endregion
+                }
+                finally
+                {
                 if (File.Exists(TmpFileToSend))
                 {
                     File.Delete(TmpFileToSend);
+                }
                 }
             }
             this._log.WriteLog(LogLevel.DEBUG, "ApplyWallpaperWorkItem - SendNonExecuteFile() End");
