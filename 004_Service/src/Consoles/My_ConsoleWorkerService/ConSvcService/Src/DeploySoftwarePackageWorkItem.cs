@@ -90,6 +90,7 @@ namespace WcfConsoleService
                     catch (Exception ex)
                     {
                         _log.WriteLog(LogLevel.ERROR, "DeploySoftwarePackageWorkItem - DeploySystemSettingsSoftware exception ==> " + ex.ToString());
+                        throw;
                     }
 
                     if (bCanBeDeplay)
@@ -297,7 +298,7 @@ namespace WcfConsoleService
                                     LogbookEntry logbookEntry = new LogbookEntry(DateTime.Now, this.UUID, this.ComputerName, LogbookAction.SendPackageToUpload, LogbookResult.FAILED);
                                     XMLParser.ILogbook outLogbookXMLManager = XMLParser.LogbookFactory.GetLogbookMgr(CommDef.DBPath());
                                     outLogbookXMLManager.Insert(logbookEntry);
-                                    msg.Add("DepolySoftwarePackageOK");
+                                    msg.Add("DepolySoftwarePackageFailed");
                                 }
                             }
                         }          
