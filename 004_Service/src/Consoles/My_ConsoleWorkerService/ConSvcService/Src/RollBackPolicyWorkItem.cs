@@ -46,9 +46,12 @@ namespace WcfConsoleService
                     base.doAction();
                     rtn = Rollback();
 
-                    IAgentMgr iAgentMgr = BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath());
-                    //更新這台Agent在DB的Record
-                    iAgentMgr.RollbackPolicy(this.UUID);
+                    if (rtn)
+                    {
+                        IAgentMgr iAgentMgr = BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath());
+                        //更新這台Agent在DB的Record
+                        iAgentMgr.RollbackPolicy(this.UUID);
+                    }
                 }
                 catch (EndpointNotFoundException ex)
                 {
