@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using CommLib;
 using ConRemotObj;
 using dBAccess;
@@ -40,6 +41,19 @@ namespace WcfConsoleService.Tests
                 service.Stop();
 
                 Assert.Equal("0", ConsoleService.StoredReg(CommDef._RegKey_ConSvcReadyState, "0"));
+            }
+        }
+
+        [Fact]
+        public void Start_WithAnUnreadableGeneralDb_StillGetsReady()
+        {
+            using (ConsoleService service = new ConsoleService())
+            {
+                File.WriteAllText(Path.Combine(CommDef.DBPath(), "General.db"), new string('x', 4096));
+
+                service.Start();
+
+                Assert.Equal("1", ConsoleService.GetReg(CommDef._RegKey_ConSvcReadyState));
             }
         }
     }

@@ -56,6 +56,7 @@ namespace WcfConsoleService
             if (File.Exists(CommLib.CommDef.DBPath() + "\\General.db"))
             {
                 // Avoid DB busy
+                int retry = 0;
                 while (true)
                 {
                     try
@@ -76,6 +77,11 @@ namespace WcfConsoleService
                     catch (Exception e)
                     {
                         _Log.WriteLog(LogLevel.ERROR, string.Format("GetAuthKey() ExceptionMsg: {0}, continue, Stack: {1}", e.Message, e.StackTrace));
+                        if (++retry >= 10)
+                        {
+                            break;
+                        }
+                        System.Threading.Thread.Sleep(500);
                         continue;
                     }
                     break;
