@@ -140,7 +140,7 @@ namespace WcfConsoleService
                     try
                     {
                         //write Fail years entry
-                        LogbookEntry myLog = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.DistDeviceProfile, LogbookResult.NA);
+                        LogbookEntry myLog = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.DistDeviceProfile, LogbookResult.Failed);
                         XMLParser.ILogbook myLogbook = XMLParser.LogbookFactory.GetLogbookMgr(CommDef.DBPath());
                         myLogbook.Insert(myLog);
                     }
@@ -157,7 +157,7 @@ namespace WcfConsoleService
                     try
                     {
                         //write Fail years entry
-                        LogbookEntry myLog = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.DistDeviceProfile, LogbookResult.NA);
+                        LogbookEntry myLog = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.DistDeviceProfile, LogbookResult.Failed);
                         XMLParser.ILogbook myLogbook = XMLParser.LogbookFactory.GetLogbookMgr(CommDef.DBPath());
                         myLogbook.Insert(myLog);
                     }
@@ -362,10 +362,13 @@ namespace WcfConsoleService
 
                 //update applying status
                 dBAccess.IAgentMgr myAgentMgr = dBAccess.BRAVATRAFactory.CreateAgentMgr(CommDef.DBPath());
-                myAgentMgr.ApplyPolicy(UUID, ProfileName);
+                if (strReturn == "OK")
+                {
+                    myAgentMgr.ApplyPolicy(UUID, ProfileName);
+                }
 
-                //write success years entry
-                LogbookEntry myLog = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.DistDeviceProfile, LogbookResult.Success);
+                //write result years entry
+                LogbookEntry myLog = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.DistDeviceProfile, strReturn == "OK" ? LogbookResult.Success : LogbookResult.Failed);
                 XMLParser.ILogbook myLogbook = XMLParser.LogbookFactory.GetLogbookMgr(CommDef.DBPath());
                 myLogbook.Insert(myLog);
 
