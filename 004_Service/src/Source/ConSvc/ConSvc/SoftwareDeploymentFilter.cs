@@ -104,13 +104,13 @@ namespace WcfConsoleService
                             }
                         }
 
-                        break;
+                        return true;
 
                       
                     }
                 }
 
-                return true;
+                return false;
             }
 
             return false;
