@@ -2867,6 +2867,13 @@ namespace ConUI
                     Window1._Log.WriteLog(LogLevel.ERR, "[ClientMgrControl] Btn_Agent_Delete_Click():" + ex.Message);
                 }
             }
+            else
+            {
+                foreach (KeyValuePair<string, string> item in _list)
+                {
+                    _Del_AgList.Remove(item.Key);
+                }
+            }
         }
         private void Btn_Agent_Scan_Click(object sender, RoutedEventArgs e)
         {
