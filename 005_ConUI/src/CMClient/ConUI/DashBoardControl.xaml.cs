@@ -1363,6 +1363,7 @@ namespace ConUI
                     List<SysConfiguration> _SysConfiguration_List = new List<SysConfiguration>();
                     ISysConfiguration ISysDB = BRAVATRAFactory.CreateSysConfiguration(Window1._DBPath, kvp.Value.UUID);
                     ISysDB.GetSysConfigurations(ref _SysConfiguration_List);
+                    if (_SysConfiguration_List.Count <= 0) { continue; }
                     if (1 == _SysConfiguration_List[0].FirstBootTime.Year)
                     {
                         if (1 == _SysConfiguration_List[0].FirstBootTime.Month)
@@ -1811,6 +1812,7 @@ namespace ConUI
             catch (Exception ex)
             {
                 Window1._Log.WriteLog(LogMgr.LogLevel.DEBUG, "[DashBoardControl] ExportFile() myAssMgr.Export():" + ex.Message + ex.Source);
+                retcode = AssstExportErrorCode.AssstExport_Export_Failre;
             }
             ThreadStart addListViewFailed = delegate
             {
