@@ -672,7 +672,7 @@ namespace ConUI
             }
             else
             {
-                System.Text.StringBuilder tmpPath = new System.Text.StringBuilder("c:\\");
+                System.Text.StringBuilder tmpPath = new System.Text.StringBuilder("c:\\", 260);
                 SHGetFolderPath(IntPtr.Zero, CSIDL_MYPICTURES, IntPtr.Zero, 0, tmpPath);
                 initDir = tmpPath.ToString();
             }
@@ -691,7 +691,7 @@ namespace ConUI
 
         private void btn_BrowseScreenSaver_Click(object sender, RoutedEventArgs e)
         {
-            System.Text.StringBuilder tmpPath = new System.Text.StringBuilder("c:\\windows\\system32");
+            System.Text.StringBuilder tmpPath = new System.Text.StringBuilder("c:\\windows\\system32", 260);
             SHGetFolderPath(IntPtr.Zero, CSIDL_SYSTEM, IntPtr.Zero, 0, tmpPath);
 
             Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
