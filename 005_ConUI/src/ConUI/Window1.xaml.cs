@@ -144,7 +144,7 @@ namespace ConUI
             {
                 BinaryClientFormatterSinkProvider clientFormatter = new BinaryClientFormatterSinkProvider();
                 BinaryServerFormatterSinkProvider serverFormatter = new BinaryServerFormatterSinkProvider();
-                serverFormatter.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
+                serverFormatter.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
                 SecurityIdentifier securityIdentifier = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                 IDictionary props = new Hashtable();
