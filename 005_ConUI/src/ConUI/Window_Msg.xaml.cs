@@ -1015,7 +1015,7 @@ namespace ConUI
                         Error_Icon.EndInit();
                         Image_Icon.Source = Error_Icon;
 
-                        textBlock_Msg.Text = MUI_ImportFail_FileNotFound;
+                        textBlock_Msg.Text = MUI_ImportFail_FileNotFound.Replace("0+-()[]", _DataPath);
                         button_Cancel.Visibility = System.Windows.Visibility.Visible;
                     }
                     else if (MigErrCode.InvalidFormat == eRetImport)
