@@ -435,6 +435,10 @@ namespace ConUI
                 case 0:
                     actiontype = TaskDef.ActionType.DeployPolicy;
                     SBactionDetail.Append(MUI_DeployPolicy);
+                    if (ComboBox_Policy.SelectedItem == null)
+                    {
+                        return;
+                    }
                     actionDataList.Add(ComboBox_Policy.SelectedItem.ToString());
                     break;
 
@@ -442,6 +446,10 @@ namespace ConUI
                 case 1:
                     actiontype = TaskDef.ActionType.DeploySWPkg;
                     SBactionDetail.Append(MUI_DeploySoftware);
+                    if (ComboBox_Software.SelectedItem == null)
+                    {
+                        return;
+                    }
                     actionDataList.Add(ComboBox_Software.SelectedItem.ToString());
                     break;
 
