@@ -193,7 +193,7 @@ namespace ConUI
 
 
             Checkbox_DeviceControl.Content = ms.STR_DeviceCntrl;
-            CheckBox_CardReader.IsChecked =  MySrver.CreatePolicyUtil.CONObj.MyDCConfigurationMgr.isPolicyCameraEnabled;
+            CheckBox_CardReader.IsChecked =  MySrver.CreatePolicyUtil.CONObj.MyDCConfigurationMgr.isPolicyCardReaderEnabled;
             CheckBox_CardReaderLock.IsChecked = MySrver.CreatePolicyUtil.CONObj.MyDCConfigurationMgr.isPolicyCardReaderLocked;
             CheckBox_Camera.IsChecked = MySrver.CreatePolicyUtil.CONObj.MyDCConfigurationMgr.isPolicyCameraEnabled;
             CheckBox_CameraLock.IsChecked = MySrver.CreatePolicyUtil.CONObj.MyDCConfigurationMgr.isPolicyCameraLocked;
