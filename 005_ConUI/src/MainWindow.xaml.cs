@@ -44,7 +44,7 @@ namespace ConUI
             #region get MUI string
             string MUI_SWD_SWConditionNotMeet = MUISetting.GetMUIString("MUI_SWD_SWConditionNotMeet");
             #endregion
-            userCount = users.Count;
+            userCount = users != null ? users.Count : 0;
             this.CheckBox_Group.Visibility = Visibility.Visible;
             this.CheckBox_Group.Content = groupName;
             if (users != null)
@@ -64,8 +64,8 @@ namespace ConUI
                         spliter.Fill = Brushes.Gray;
                         spliter.VerticalAlignment = VerticalAlignment.Top;
                         userSpliter.Add(spliter);
-                        userCheckBox[i].Checked += UserGroupItem_Checked;
-                        userCheckBox[i].Unchecked += UserGroupItem_Unchecked;
+                        checkBox.Checked += UserGroupItem_Checked;
+                        checkBox.Unchecked += UserGroupItem_Unchecked;
                         userUUID.Add(users[i].UUID);
                     }
                     else if (users[i]._AgentDeployEnvironment == CommLib.AgentDeployEnvironment.win_doesnot_meet_environment) // win client
@@ -82,8 +82,8 @@ namespace ConUI
                         spliter.Fill = Brushes.Gray;
                         spliter.VerticalAlignment = VerticalAlignment.Top;
                         userSpliter.Add(spliter);
-                        userCheckBox[i].Checked += UserGroupItem_Checked;
-                        userCheckBox[i].Unchecked += UserGroupItem_Unchecked;
+                        checkBox.Checked += UserGroupItem_Checked;
+                        checkBox.Unchecked += UserGroupItem_Unchecked;
                         userUUID.Add(users[i].UUID);
                     }
                 }
