@@ -115,6 +115,20 @@ namespace XMLParser.Tests
             Assert.Equal(expected, mgr.Get("T").NextRunTime);
         }
 
+        [Theory]
+        [InlineData(TrigerType.WeekDay, 7)]
+        [InlineData(TrigerType.MonthDay, 31)]
+        public void WeeklyAndMonthlyTasks_DoNotRunBeforeTheirStartDate(TrigerType trigger, int days)
+        {
+            DateTime start = DateTime.Now.Date.AddDays(10).AddHours(10);
+            ITaskScheduleXMLMgr mgr = TaskSchedulerXMLFactory.GetTaskScheduleXMLMgr(Dir);
+            mgr.Add(MakeTask("T", trigger, start, Enumerable.Repeat(1, days).Concat(new[] { 0 }).ToList()));
+
+            new ConSvcTaskScheduler(Dir).Recalculate();
+
+            Assert.Equal(start, mgr.Get("T").NextRunTime);
+        }
+
         [Fact]
         public void UpdateTaskRecordsASuccessfulRun()
         {

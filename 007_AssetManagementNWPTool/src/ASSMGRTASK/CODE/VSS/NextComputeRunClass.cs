@@ -134,6 +134,7 @@ namespace XMLParser
         }
         protected override DateTime GetFirstDate()
         {
+            if (DateTime.Now < task.StartDate) return GetNextTaskDate(task.StartDate);
             var dt = DateTime.Now;
             var fdt = new DateTime(dt.Year, dt.Month, dt.Day, task.StartDate.Hour, task.StartDate.Minute, task.StartDate.Second);
             if (dt < fdt) return GetNextTaskDate(dt);
@@ -162,7 +163,7 @@ namespace XMLParser
             var dt_return = new DateTime(dt.Year, dt.Month, dt.Day, task.StartDate.Hour, task.StartDate.Minute, task.StartDate.Second);
             if (dt_return >= task.EndDate) return task.EndDate;
 
-            List<Int32> daysOfMonth = task.listDays;
+            List<Int32> daysOfMonth = new List<Int32>(task.listDays);
             if (daysOfMonth[31] == 1) daysOfMonth[GetLastOfMonth(dt_return.Year, dt_return.Month)-1] = 1;
             for (int i = 0; i < 32; i++)
             {
@@ -173,6 +174,7 @@ namespace XMLParser
         }
         protected override DateTime GetFirstDate()
         {
+            if (DateTime.Now < task.StartDate) return GetNextTaskDate(task.StartDate);
             var dt = DateTime.Now;
             var fdt = new DateTime(dt.Year, dt.Month, dt.Day, task.StartDate.Hour, task.StartDate.Minute, task.StartDate.Second);
             if (dt < fdt) return GetNextTaskDate(dt);
