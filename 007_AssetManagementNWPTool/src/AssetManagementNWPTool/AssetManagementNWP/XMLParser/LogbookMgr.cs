@@ -88,6 +88,8 @@ namespace XMLParser
             using( Mutex mutex = new Mutex( false, @"B17495F1-31D9-4865-9F7B-2BD055B313DD_LogbookMutex" ) )
             {
                 mutex.WaitOne();
+                try
+                {
 
                 ISubLogbook SubLogbookMgr = LogbookFactory.GetSubLogbookMgr( GetFirstAvailableFileName() );
 
@@ -95,7 +97,11 @@ namespace XMLParser
 
                 SubLogbookMgr.Insert( logbookEntry );
 
-                mutex.ReleaseMutex();
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
             }
         }
 
@@ -337,6 +343,8 @@ namespace XMLParser
             using( Mutex mutex = new Mutex( false, @"B17495F1-31D9-4865-9F7B-2BD055B313DD_LogbookMutex" ) )
             {
                 mutex.WaitOne();
+                try
+                {
 
                 string[] strFileNames = Directory.GetFiles( strLogPath );
                 List<string> listFilenames = new List<string>( strFileNames.ToList() );
@@ -347,7 +355,11 @@ namespace XMLParser
                     if( true == File.Exists( strFilename ) ) { File.Delete( strFilename ); }
                 }
 
-                mutex.ReleaseMutex();
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
             }
         }
 
@@ -385,6 +397,8 @@ namespace XMLParser
                     using( Mutex mutex = new Mutex( false, @"B17495F1-31D9-4865-9F7B-2BD055B313DD_LogbookMutex" ) )
                     {
                         mutex.WaitOne();
+                        try
+                        {
 
                         string[] strFileNames = Directory.GetFiles( strLogPath );
                         List<string> listFilenames = new List<string>( strFileNames.ToList() );
@@ -402,7 +416,11 @@ namespace XMLParser
                             }
                         }
 
-                        mutex.ReleaseMutex();
+                        }
+                        finally
+                        {
+                            mutex.ReleaseMutex();
+                        }
                     }
                 }                
             }
