@@ -286,7 +286,7 @@ namespace XMLParser
         private XElement GetTaskElement(string strAttr, string strAttrValue)
         {
             XElement root = XElement.Load(_strFilePath);
-            var Ele = from e1 in root.Elements() where e1.Attribute(strAttr).Value == strAttrValue select e1;
+            var Ele = from e1 in root.Elements() where e1.Attribute(strAttr).Value.ToLower() == strAttrValue.ToLower() select e1;
             return Ele.ElementAt(0);
         }
 
