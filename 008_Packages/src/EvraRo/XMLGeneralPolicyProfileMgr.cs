@@ -47,6 +47,7 @@ namespace SysPfMgr
             }
             catch (Exception e1)
             {
+                throw;
             }
 
         }
