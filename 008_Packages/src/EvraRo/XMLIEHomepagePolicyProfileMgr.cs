@@ -50,6 +50,7 @@ namespace SysPfMgr
             }
             catch (Exception e1)
             {
+                throw;
             }
 
         }
@@ -110,11 +111,12 @@ namespace SysPfMgr
                 xHomepage = from s3 in xIEHomepage.ElementAt(0).Elements()
                             where (s3.Attribute("Name").Value == "Homepage")
                             select s3;
-                xHomepage.ElementAt(0).Attribute("Value").Value = homepage;
+                xHomepage.ElementAt(0).Attribute("Value").Value = homepage ?? string.Empty;
                 xRoot.Save(_strFilePath);
             }
             catch (Exception e1)
             {
+                throw;
             }
 
 
