@@ -108,6 +108,13 @@ namespace SysPfMgr.Tests
             AssertSameProfile(b, Mgr().QueryProfile("Office2"));
             Assert.False(Mgr().EditProfile("Missing", "Other", b));
             Assert.Equal(new List<string> { "Office2" }, Mgr().GetAllProfileName());
+
+            PolicyProfile c = Filled("c", false);
+            Mgr().NewProfile("Lab", c);
+            Assert.False(Mgr().EditProfile("Office2", "Lab", Filled("d", true)));
+            Assert.Equal(new List<string> { "Lab", "Office2" }, Mgr().GetAllProfileName());
+            AssertSameProfile(b, Mgr().QueryProfile("Office2"));
+            AssertSameProfile(c, Mgr().QueryProfile("Lab"));
         }
 
         [Fact]

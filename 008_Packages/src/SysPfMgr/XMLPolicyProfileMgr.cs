@@ -47,7 +47,7 @@ namespace SysPfMgr
                     {
                     var info = new FileInfo(_strFilePath);
                     var sec = info.GetAccessControl();
-                    sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                    sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read, AccessControlType.Allow));
                     info.SetAccessControl(sec);
                     }
                     catch (PlatformNotSupportedException) { }
@@ -333,7 +333,7 @@ namespace SysPfMgr
                 {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
-                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read, AccessControlType.Allow));
                 info.SetAccessControl(sec);
                 }
                 catch (PlatformNotSupportedException) { }
@@ -345,11 +345,10 @@ namespace SysPfMgr
         public bool EditProfile(string oldProfileName, string newProfilename, PolicyProfile profile)
         {
             bool bRes = false;
-            if (IsProfileExist(oldProfileName))
+            if (IsProfileExist(oldProfileName) && (oldProfileName.ToLower() == newProfilename.ToLower() || !IsProfileExist(newProfilename)))
             {
                 DeleteProfile(oldProfileName);
-                NewProfile(newProfilename, profile);
-                bRes = true;
+                bRes = NewProfile(newProfilename, profile);
             }
 
             if (File.Exists(_strFilePath))
@@ -358,7 +357,7 @@ namespace SysPfMgr
                 {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
-                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read, AccessControlType.Allow));
                 info.SetAccessControl(sec);
                 }
                 catch (PlatformNotSupportedException) { }
@@ -530,7 +529,7 @@ namespace SysPfMgr
                 {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
-                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read, AccessControlType.Allow));
                 info.SetAccessControl(sec);
                 }
                 catch (PlatformNotSupportedException) { }
@@ -557,7 +556,7 @@ namespace SysPfMgr
                 {
                 var info = new FileInfo(_strFilePath);
                 var sec = info.GetAccessControl();
-                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                sec.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.Read, AccessControlType.Allow));
                 info.SetAccessControl(sec);
                 }
                 catch (PlatformNotSupportedException) { }
