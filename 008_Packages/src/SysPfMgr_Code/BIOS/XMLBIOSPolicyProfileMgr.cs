@@ -42,6 +42,7 @@ namespace SysPfMgr
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
@@ -76,11 +77,12 @@ namespace SysPfMgr
 				var objItem = from p1 in objXmlDoc.Elements() where p1.Attribute("Name").Value.ToLower() == _profilename.ToLower() select p1;
 				var obj = from p2 in objItem.ElementAt(0).Elements() where p2.Attribute("Name").Value == "BIOS" select p2;
 				var objSUP = from e1 in obj.ElementAt(0).Elements() where e1.Attribute("Name").Value == strElementNameAttr select e1;
-				objSUP.ElementAt(0).Attribute(strAttrTarget).Value = strAttrValue;
+				objSUP.ElementAt(0).Attribute(strAttrTarget).Value = strAttrValue ?? string.Empty;
 				objXmlDoc.Save(_strFilePath);
 			}
 			catch (Exception)
 			{
+				throw;
 				
 			}
 		}
