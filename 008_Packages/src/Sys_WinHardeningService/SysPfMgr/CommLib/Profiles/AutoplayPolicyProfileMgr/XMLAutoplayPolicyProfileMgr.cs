@@ -61,6 +61,7 @@ namespace SysPfMgr
             }
             catch (Exception e)
             {
+                throw;
             }
         }
 
@@ -125,6 +126,7 @@ namespace SysPfMgr
             }
             catch (Exception e)
             {
+                throw;
             }
         }
 
