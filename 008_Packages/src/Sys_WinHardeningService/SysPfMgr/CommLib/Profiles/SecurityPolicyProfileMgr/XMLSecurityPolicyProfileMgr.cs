@@ -62,6 +62,7 @@ namespace SysPfMgr
             }
             catch (Exception e)
             {
+                throw;
             }
         }       
 
