@@ -58,6 +58,7 @@ namespace SysPfMgr
             }
             catch (Exception e)
             {
+                throw;
             }
         }
 
@@ -152,6 +153,7 @@ namespace SysPfMgr
             }
             catch (Exception e)
             {
+                throw;
             }
         }
 
