@@ -54,7 +54,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
 
@@ -146,7 +146,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
-
+                throw;
             }
         }
         private string GetAttribute(string strElementNameAttr, string strAttrTarget)
