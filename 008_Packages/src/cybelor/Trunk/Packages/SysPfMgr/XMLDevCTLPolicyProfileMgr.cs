@@ -29,7 +29,7 @@ namespace SysPfMgr
                 itemSetting.ElementAt(0).Attribute("Enable").Value = BoolToEnableString(Enable);
                 _xmlData.Save(_strFilePath);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         public bool GetDevCTLEnable()
@@ -69,7 +69,7 @@ namespace SysPfMgr
                 itemElement.ElementAt(0).Attribute(strAttrTarget).Value = strAttrValue;
                 _xmlData.Save(_strFilePath);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
         }
 
         private string GetAttribute(string strElementNameAttr, string strAttrTarget)
