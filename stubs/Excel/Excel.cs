@@ -90,6 +90,7 @@ namespace Microsoft.Office.Interop.Excel
     {
         Workbooks Workbooks { get; }
         Workbook ActiveWorkbook { get; }
+        bool DisplayAlerts { get; set; }
         void Quit();
     }
 
@@ -111,6 +112,9 @@ namespace Microsoft.Office.Interop.Excel
         {
             get { return _workbooks.Active; }
         }
+
+        /// <summary>Whether Excel would ask before closing unsaved work; nothing asks here.</summary>
+        public bool DisplayAlerts { get; set; }
 
         public void Quit()
         {

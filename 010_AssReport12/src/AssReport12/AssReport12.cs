@@ -29,20 +29,24 @@ namespace AssReport12
             CultureInfo oldDate = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
-            _Application oExcel = new Application();
+            _Application oExcel = null;
+            _Workbook oWorkBook = null;
+            try
+            {
+            oExcel = new Application();
             //获取工作簿
-            _Workbook oWorkBook = oExcel.Workbooks.Add(Missing.Value);
+            oWorkBook = oExcel.Workbooks.Add(Missing.Value);
 
             Worksheet sheet1 = (Worksheet)oExcel.ActiveWorkbook.Sheets[1];//取得sheet1
             sheet1.Select(Type.Missing);
 
             //循环增加sheet表
-            if (param.Count > 3)
+            if (param.Count > oWorkBook.Worksheets.Count)
             {
-                int addCount = param.Count - 3;
+                int addCount = param.Count - oWorkBook.Worksheets.Count;
                 for (int i = addCount; i > 0; i--)
                 {
-                    oWorkBook.Worksheets.Add(Type.Missing, oWorkBook.Worksheets.get_Item(3), Type.Missing, XlSheetType.xlWorksheet);
+                    oWorkBook.Worksheets.Add(Type.Missing, oWorkBook.Worksheets.get_Item(oWorkBook.Worksheets.Count), Type.Missing, XlSheetType.xlWorksheet);
                 }
             }
 
@@ -74,11 +78,20 @@ namespace AssReport12
                 oWorkBook.Close(true, fullpathFileName, Type.Missing);
             }
 
-            oExcel.Quit();
+            }
+            catch
+            {
+                if (oExcel != null) oExcel.DisplayAlerts = false;
+                throw;
+            }
+            finally
+            {
+                if (oExcel != null) oExcel.Quit();
 
-            releaseObject(oWorkBook);
-            releaseObject(oExcel);
-            Thread.CurrentThread.CurrentCulture = oldDate;
+                releaseObject(oWorkBook);
+                releaseObject(oExcel);
+                Thread.CurrentThread.CurrentCulture = oldDate;
+            }
             _log.WriteLog(LogLevel.INFO, "Export() End");
             return AssstExportErrorCode.ERROR_SUCCESS;
         }
@@ -96,11 +109,16 @@ namespace AssReport12
             CultureInfo oldDate = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
-            _Application oExcel = new Application();
+            _Application oExcel = null;
+            _Workbook oWorkBook = null;
+            Worksheet sheet1 = null;
+            try
+            {
+            oExcel = new Application();
             //获取工作簿
-            _Workbook oWorkBook = oExcel.Workbooks.Add(Missing.Value);
+            oWorkBook = oExcel.Workbooks.Add(Missing.Value);
 
-            Worksheet sheet1 = oWorkBook.ActiveSheet as Worksheet;
+            sheet1 = oWorkBook.ActiveSheet as Worksheet;
 
             ((Worksheet)oExcel.ActiveWorkbook.Sheets[1]).Select(Type.Missing);
 
@@ -113,13 +131,22 @@ namespace AssReport12
                             Type.Missing, Type.Missing, Type.Missing, Type.Missing);
             oWorkBook.Close(true, fullpathFileName, Type.Missing);
 
-            oExcel.Quit();
+            }
+            catch
+            {
+                if (oExcel != null) oExcel.DisplayAlerts = false;
+                throw;
+            }
+            finally
+            {
+                if (oExcel != null) oExcel.Quit();
 
-            releaseObject(sheet1);
-            releaseObject(oWorkBook);
-            releaseObject(oExcel);
+                releaseObject(sheet1);
+                releaseObject(oWorkBook);
+                releaseObject(oExcel);
 
-            Thread.CurrentThread.CurrentCulture = oldDate;
+                Thread.CurrentThread.CurrentCulture = oldDate;
+            }
             _log.WriteLog(LogLevel.INFO, "ExportListView() End");
             return AssstExportErrorCode.ERROR_SUCCESS;
         }
