@@ -250,6 +250,11 @@ namespace SysSwMgr
                 return LogbookResult.FileSourcePathDefineError;
             }
 
+            if (!bRet)
+            {
+                return LogbookResult.FileSourcePathDefineError;
+            }
+
             return LogbookResult.OK;
         }
     }
