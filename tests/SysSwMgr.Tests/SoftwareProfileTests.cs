@@ -149,6 +149,27 @@ namespace SysSwMgr.Tests
         }
 
         [Fact]
+        public void EditProfile_Rename_IntoAnExistingFolder_KeepsThePackage()
+        {
+            SoftwareProfile p = NewPackage("Pkg", SoftwareProfile.softwareType.SOFTWARE, "setup.exe");
+            Mgr().NewProfile(p, false);
+            string newName = "Renamed_" + _tag;
+            _names.Add(newName);
+            Directory.CreateDirectory(SourceFolder(newName));
+
+            SoftwareProfile edited = Mgr().QueryProfile(p.name);
+            SoftwareProfile old = new SoftwareProfile(edited);
+            edited.name = newName;
+            edited.sourceCopyPath = Path.Combine(SourceFolder(newName), "setup.exe");
+
+            Assert.True(Mgr().EditProfile(old, edited));
+
+            Assert.Equal("payload of " + p.name, File.ReadAllText(edited.sourceCopyPath));
+            Assert.Equal(edited.sourceCopyPath, Mgr().QueryProfile(newName).sourcePath);
+            Assert.DoesNotContain(p.name, Mgr().GetAllProfileName());
+        }
+
+        [Fact]
         public void DeleteProfile_RemovesItsSourceFolder()
         {
             SoftwareProfile p = NewPackage("Pkg", SoftwareProfile.softwareType.HOTFIX, "kb1.msu");

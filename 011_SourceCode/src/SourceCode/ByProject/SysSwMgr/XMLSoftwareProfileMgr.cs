@@ -229,7 +229,10 @@ namespace SysSwMgr
                 {
                     this.RenameFolder(profile, profileOld);
 
-                    this.DelFunction(profileOld, profileOld.name, true, true);
+                    if (!profileOld.name.Equals(profile.name, StringComparison.OrdinalIgnoreCase))
+                    {
+                        this.DelFunction(profileOld, profileOld.name, true, true);
+                    }
                     this.DeleteXmlProfile(profileOld.name);
 
                     this.NewProfile(profile);
@@ -237,7 +240,7 @@ namespace SysSwMgr
             }//end if
 
             //add profile
-            if (this.IsProfileExist(profileOld.name))
+            if (this.IsProfileExist(profileOld.name) || this.IsProfileExist(profile.name))
             {
                 //del
                 this.DeleteXmlProfile(profileOld.name);
@@ -309,8 +312,8 @@ namespace SysSwMgr
             if (!System.IO.Directory.Exists(strTarFolder))
             {
                 System.IO.Directory.CreateDirectory(strTarFolder);
-                System.IO.File.Move(profileOld.sourceCopyPath, profile.sourceCopyPath);
             }
+            System.IO.File.Move(profileOld.sourceCopyPath, profile.sourceCopyPath);
         }
 
         private void DelFunction(SoftwareProfile profile, string packageName, bool deleteFolder, bool deleteFile)
