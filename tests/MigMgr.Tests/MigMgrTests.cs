@@ -96,6 +96,26 @@ namespace MigMgrTest
         }
 
         [Fact]
+        public void Import_TaskThatNeverRan_KeepsItsDates()
+        {
+            Seed();
+            string file = Path.Combine(_data, "TaskScheduler.xml");
+            System.Xml.Linq.XDocument doc = System.Xml.Linq.XDocument.Load(file);
+            foreach (System.Xml.Linq.XElement task in doc.Root.Elements())
+                task.Attribute("LastRunTime").Value = "";
+            doc.Save(file);
+            List<TaskData> tasks = TaskSchedulerXMLFactory.GetTaskScheduleXMLMgr(_data).Get();
+            string backup = Path.Combine(_work, "console.bak");
+            Assert.True(MigMgr.MigMgr.Export(backup));
+            EmptyDataFolder();
+
+            Assert.Equal(MigErrCode.OK, MigMgr.MigMgr.Import(backup));
+
+            List<TaskData> tasksBack = TaskSchedulerXMLFactory.GetTaskScheduleXMLMgr(_data).Get();
+            Assert.Equal(tasks.Select(t => new[] { t.StartDate, t.EndDate, t.NextRunTime }), tasksBack.Select(t => new[] { t.StartDate, t.EndDate, t.NextRunTime }));
+        }
+
+        [Fact]
         public void Import_MissingFileNoBackupAndNewerVersion_GiveTheirCodes()
         {
             Assert.Equal(MigErrCode.FileNotFound, MigMgr.MigMgr.Import(Path.Combine(_work, "missing.bak")));

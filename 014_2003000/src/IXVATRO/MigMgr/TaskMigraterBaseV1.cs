@@ -141,12 +141,29 @@ namespace MigMgr
                     STARTHOUR = Convert.ToInt32(item.Time.Substring(0, 2));
                     STARTMIN = Convert.ToInt32(item.Time.Substring(2, 2));
                     STARTSEC = Convert.ToInt32(item.Time.Substring(4, 2));
+                    dtSTART = new DateTime(STARTSYEAR, STARTMON, STARTDAY,
+                        STARTHOUR, STARTMIN, STARTSEC);
+                    dtEND = new DateTime(ENDSYEAR, ENDMON, ENDDAY,
+                        STARTHOUR, STARTMIN, STARTSEC);
+                }
+                catch (Exception e) { }
+
+                //Next and Last Run Time
+                try
+                {
                     NEXTYEAR = Convert.ToInt32(item.NextRunTime.Substring(0, 4));
                     NEXTMON = Convert.ToInt32(item.NextRunTime.Substring(4, 2));
                     NEXTDAY = Convert.ToInt32(item.NextRunTime.Substring(6, 2));
                     NEXTHOUR = Convert.ToInt32(item.NextRunTime.Substring(8, 2));
                     NEXTMIN = Convert.ToInt32(item.NextRunTime.Substring(10, 2));
                     NEXTSEC = Convert.ToInt32(item.NextRunTime.Substring(12, 2));
+                    NEXT = new DateTime(NEXTYEAR, NEXTMON, NEXTDAY,
+                        NEXTHOUR, NEXTMIN, NEXTSEC);
+                }
+                catch (Exception e) { }
+
+                try
+                {
                     LASTYEAR = Convert.ToInt32(item.LastRunTime.Substring(0, 4));
                     LASTMON = Convert.ToInt32(item.LastRunTime.Substring(4, 2));
                     LASTDAY = Convert.ToInt32(item.LastRunTime.Substring(6, 2));
@@ -155,12 +172,6 @@ namespace MigMgr
                     LASTSEC = Convert.ToInt32(item.LastRunTime.Substring(12, 2));
 
 
-                    dtSTART = new DateTime(STARTSYEAR, STARTMON, STARTDAY,
-                        STARTHOUR, STARTMIN, STARTSEC);
-                    dtEND = new DateTime(ENDSYEAR, ENDMON, ENDDAY,
-                        STARTHOUR, STARTMIN, STARTSEC);
-                    NEXT = new DateTime(NEXTYEAR, NEXTMON, NEXTDAY,
-                        NEXTHOUR, NEXTMIN, NEXTSEC);
                     LAST = new DateTime(LASTYEAR, LASTMON, LASTDAY,
                         LASTHOUR, LASTMIN, LASTSEC);
                 }
