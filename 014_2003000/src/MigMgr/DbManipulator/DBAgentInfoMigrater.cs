@@ -75,7 +75,7 @@ namespace MigMgr
 			}
 			catch(Exception e)
 			{
-
+                throw;
 			}
 			finally
 			{

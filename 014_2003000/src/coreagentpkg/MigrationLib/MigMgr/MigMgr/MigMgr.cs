@@ -51,13 +51,21 @@ namespace MigMgr
 
             MigrateStrategy theStrategy = new MigrateStrategy((MigrationVersion)packageVer);
 
-            theStrategy.StrategyAction();
+            MigErrCode eRet = MigErrCode.MigSuccess;
+            try
+            {
+                theStrategy.StrategyAction();
+            }
+            catch (Exception)
+            {
+                eRet = MigErrCode.Fail;
+            }
 
             DirectoryInfo di = new DirectoryInfo(CommDef.MigTmpPath());
 
             di.Delete(true);
 
-            return MigErrCode.MigSuccess; 
+            return eRet; 
         }
 
         protected static MigErrCode DoMigrationInTheSameVersion()
