@@ -43,6 +43,7 @@ namespace MigMgr
 			}
 			catch(Exception e)
 			{
+				throw;
 
 			}
 			finally
