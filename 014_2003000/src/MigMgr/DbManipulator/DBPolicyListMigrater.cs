@@ -37,6 +37,7 @@ namespace MigMgr
 			}
 			catch (Exception e)
 			{
+				throw;
 			}
 			finally
 			{
