@@ -55,6 +55,17 @@ namespace MigMgr
                 return false;
             }
 
+            // The passwords were re-encrypted in the temporary DB files, so refresh their recorded sizes.
+            for (int i = 0; i < listMigFilePath.Count; i++)
+            {
+                if (File.Exists(listMigFilePath[i]))
+                {
+                    Int64 newLen = new FileInfo(listMigFilePath[i]).Length;
+                    totalSize += newLen - listMigFileSize[i];
+                    listMigFileSize[i] = newLen;
+                }
+            }
+
             try
             {
                 FileStream migStream = new FileStream(_targetPath, FileMode.Create, FileAccess.Write);
