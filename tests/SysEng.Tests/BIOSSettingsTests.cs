@@ -66,6 +66,11 @@ namespace SysEng.Tests
             List<BootSeqDev> read = new List<BootSeqDev>();
             Assert.True(bios.GetBootSequence(ref read));
             Assert.Equal(order, read);
+
+            order = new List<BootSeqDev> { BootSeqDev.SecondaryMaster, BootSeqDev.SCSIAdapter1, BootSeqDev.CDROM };
+            Assert.True(bios.SetBootSequence(Supervisor, order));
+            Assert.True(bios.GetBootSequence(ref read));
+            Assert.Equal(order, read);
         }
 
         [Fact]

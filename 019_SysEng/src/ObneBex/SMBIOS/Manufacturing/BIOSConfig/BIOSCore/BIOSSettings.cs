@@ -210,10 +210,14 @@ namespace SysEng
                         BootSeq[i] = 3;
                     else if (bootseq[i] == BootSeqDev.PrimarySlave)
                         BootSeq[i] = 4;
+                    else if (bootseq[i] == BootSeqDev.SecondaryMaster)
+                        BootSeq[i] = 5;
                     else if (bootseq[i] == BootSeqDev.SecondarySlave)
                         BootSeq[i] = 6;
                     else if (bootseq[i] == BootSeqDev.SCSIAdapter0)
                         BootSeq[i] = 7;
+                    else if (bootseq[i] == BootSeqDev.SCSIAdapter1)
+                        BootSeq[i] = 8;
                     else if (bootseq[i] == BootSeqDev.SCSIAdapter2)
                         BootSeq[i] = 9;
                     else if (bootseq[i] == BootSeqDev.SCSIAdapter3)
@@ -404,7 +408,7 @@ namespace SysEng
             {
                 sstring = sstring + RandomKey[i] + ",";
             }
-            _log.WriteLog(LogLevel.information, "RandomKeyReadyReceive Event() -> Random Key:  " + sstring);
+            _log.WriteLog(LogLevel.information, "RandomKeyReadyReceive Event() -> Random Key received.");
 
             byte[] BEOF = new byte[5];
             if (!WmiClsInst.GetBEOFTenderVersion(ref BEOF, ref sException))
