@@ -182,7 +182,9 @@ namespace SysEng
                 }
 
                 if (3 == nChassisType ||
-                    4 == nChassisType)
+                    4 == nChassisType ||
+                    6 == nChassisType ||
+                    7 == nChassisType)
                 {
                     bDT = true;
                 }
@@ -2070,6 +2072,7 @@ namespace SysEng
                                             bBootSequence[nSeqIndex++] = (byte)BootSeqDev.HDD;
                                         }
                                         _log.WriteLog(LogLevel.Debug, "GetBootSequence() - 20");
+                                        dicBootDevEnumerated[BootSeqDev.USBHDD] = true;
                                     }
                                     else if (listEmbedHDD.Count == listDevNames.Count)
                                     {
@@ -2548,6 +2551,8 @@ namespace SysEng
                     else
                     {
                         _log.WriteLog(LogLevel.Debug, "SetBootSequence() Set BOOT Groups Failed, error code: " + nResultGroup);
+                        szErrorReason = this.GetErrorReason(nResultGroup);
+                        return false;
                     }
 
                     int nODDBootSeq = -1;
@@ -3339,12 +3344,14 @@ namespace SysEng
                 {
                     // Return False if execute error
                     szErrorReason = this.GetErrorReason(Convert.ToInt32(this.outParams["ReturnCode"]));
+                    secEvent.Abort();
                     return false;
                 }
             }
             catch (Exception ex)
             {
                 szErrorReason = ex.Message;
+                secEvent.Abort();
                 return false;
             }
 
