@@ -958,7 +958,7 @@ namespace ConUI
             }
             else
             {// Windows XP
-                StringBuilder mydocpath = new StringBuilder(@"c:\");
+                StringBuilder mydocpath = new StringBuilder(@"c:\", 260);
                 SHGetFolderPath(IntPtr.Zero, (int)Environment.SpecialFolder.MyPictures, IntPtr.Zero, 0, mydocpath);
                 path = mydocpath.ToString();
             }
