@@ -2782,6 +2782,7 @@ namespace ConUI
                     catch (Exception ex)
                     {
                         Window1._Log.WriteLog(LogMgr.LogLevel.DEBUG, "[AssetControl] ExportData() myAssMgr.ExportListView():" + ex.Message + ex.Source);
+                        errorCode = AssstExportErrorCode.fail;
                     }
 
                     if (errorCodeThread == null)
@@ -2928,6 +2929,7 @@ namespace ConUI
             catch (Exception ex)
             {
                 Window1._Log.WriteLog(LogMgr.LogLevel.DEBUG, "[AssetControl] ExportFile() myAssMgr.Export():" + ex.Message + ex.Source);
+                errorCode = AssstExportErrorCode.fail;
             }
 
             ThreadStart errorCodeThread;
