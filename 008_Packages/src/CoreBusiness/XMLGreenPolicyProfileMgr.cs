@@ -45,6 +45,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
             }
 
         }
@@ -95,6 +96,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
 
             }
 
@@ -148,6 +150,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
 
             }
 
@@ -202,6 +205,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
             }
 
         }
@@ -254,6 +258,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
 
             }
 
@@ -308,6 +313,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
 
             }
 
@@ -361,6 +367,7 @@ namespace SysPfMgr
             }
             catch (Exception ex)
             {
+                throw;
 
             }
 

@@ -49,6 +49,7 @@ namespace SysPfMgr
             }
             catch (Exception e1)
             {
+                throw;
             }
         }
 
@@ -108,11 +109,12 @@ namespace SysPfMgr
                 xNode = from s3 in xSysSetting.ElementAt(0).Elements()
                         where (s3.Attribute("Name").Value == strElementNameAttr)
                         select s3;
-                xNode.ElementAt(0).Attribute(strAttrTarget).Value = strAttrValue;
+                xNode.ElementAt(0).Attribute(strAttrTarget).Value = strAttrValue ?? string.Empty;
                 xRoot.Save(_strFilePath);
             }
             catch (Exception e1)
             {
+                throw;
             }
         }
 
