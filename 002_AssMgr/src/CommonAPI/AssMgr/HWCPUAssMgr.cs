@@ -138,7 +138,7 @@ namespace AssMgr
                 listHWCPU = listHWCPURet;
             }
 
-            return listHWCPURet;
+            return listHWCPU;
         }
 
         private List<AgentInfo> GetAllAgent()

@@ -136,7 +136,7 @@ namespace AssMgr
                 listHWRAM = listHWRAMRet;
             }
 
-            return listHWRAMRet;
+            return listHWRAM;
         }
 
         private List<AgentInfo> GetAllAgent()

@@ -117,7 +117,7 @@ namespace AssMgr
             }
 
 
-            return listHWVGARet;
+            return listHWVGA;
         }
 
         private List<AgentInfo> GetAllAgent()

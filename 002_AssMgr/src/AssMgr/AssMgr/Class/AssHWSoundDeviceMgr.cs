@@ -98,7 +98,7 @@ namespace AssMgr
                 }
                 listAssSound = listAssSoundFinal;
             }
-            return listAssSoundFinal;
+            return listAssSound;
         }
 
         private Dictionary<string, string> GetGroupMappingRaw()

@@ -203,7 +203,7 @@ namespace AssMgr
                 }
                 listSrc = listRet;
             }
-            return listRet;
+            return listSrc;
         }
 
         #endregion

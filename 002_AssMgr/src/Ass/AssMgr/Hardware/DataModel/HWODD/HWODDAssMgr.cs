@@ -125,7 +125,7 @@ namespace AssMgr
                 }
                 listSrc = listRet;
             }
-            return listRet;
+            return listSrc;
         }
 
         #endregion
