@@ -12,7 +12,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet =(ISoftware) (new SqliteSoftware(strPath, strUUID));
+                    iRet = new SqliteSoftware(strPath, strUUID);
                     break;
 
 
@@ -29,7 +29,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet =(IHotfix) (new SqliteHotfix(strPath, strUUID));
+                    iRet = new SqliteHotfix(strPath, strUUID);
                     break;
                 default:
                     break;
@@ -43,7 +43,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet = (ISysConfiguration) (new SqliteSysConfiguration(strPath, strUUID));
+                    iRet = new SqliteSysConfiguration(strPath, strUUID);
                     break;
                 default:
                     break;
@@ -57,7 +57,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet =(IMachineKey) (new SqliteMachineKey(strPath));
+                    iRet = new SqliteMachineKey(strPath);
                     break;
                 default:
                     break;
@@ -71,7 +71,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet = (IEmailSetting)(new SQliteEmailSetting(strPath));
+                    iRet = new SQliteEmailSetting(strPath);
                     break;
                 default:
                     break;
@@ -85,7 +85,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet = (IGuestInfo)(new SqliteGuestInfo(strPath));
+                    iRet = new SqliteGuestInfo(strPath);
                     break;
                 default:
                     break;
@@ -99,7 +99,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet = (IAgentMgr)(new SqliteAgentMgr(strPath));
+                    iRet = new SqliteAgentMgr(strPath);
                     break;
                 default:
                     break;
@@ -113,7 +113,7 @@ namespace dBAccess
             switch (_dbUser)
             {
                 case "Sqlite":
-                    iRet = (IHardwareMgr)(new SqliteHardwareMgr(strPath, strUUID));
+                    iRet = new SqliteHardwareMgr(strPath, strUUID);
                     break;
                 default:
                     break;

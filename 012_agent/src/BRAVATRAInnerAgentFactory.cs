@@ -21,7 +21,7 @@ namespace dBAccess
 			switch(_dbUser)
 			{
 				case "Sqlite":
-					agentInfoMgr = (IAgentInfoMgr)new SqliteAgentInfoMgr(strPath);
+					agentInfoMgr = new SqliteAgentInfoMgr(strPath);
 					break;
 				default:
 					break;
@@ -41,7 +41,7 @@ namespace dBAccess
 			switch(_dbUser)
 			{
 				case "Sqlite":
-					groupListMgr = (IGroupListMgr)new SqliteGroupListMgr(strPath);
+					groupListMgr = new SqliteGroupListMgr(strPath);
 					break;
 				default:
 					break;
@@ -61,7 +61,7 @@ namespace dBAccess
 			switch(_dbUser)
 			{
 				case "Sqlite":
-					groupMappingMgr=(IGroupMappingMgr)new SqliteGroupMappingMgr(strPath);
+					groupMappingMgr=new SqliteGroupMappingMgr(strPath);
 					break;
 				default:
 					break;
@@ -81,7 +81,7 @@ namespace dBAccess
 			switch(_dbUser)
 			{
 				case "Sqlite":
-					policyListMgr = (IPolicyListMgr)new SqlitePolicyListMgr(strPath);
+					policyListMgr = new SqlitePolicyListMgr(strPath);
 					break;
 				default:
 					break;
@@ -101,7 +101,7 @@ namespace dBAccess
 			switch(_dbUser)
 			{
 				case "Sqlite":
-					policyMappingMgr = (IPolicyMappingMgr)new SqlitePolicyMappingMgr(strPath);
+					policyMappingMgr = new SqlitePolicyMappingMgr(strPath);
 					break;
 				default:
 					break;

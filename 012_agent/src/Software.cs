@@ -28,8 +28,8 @@ namespace dBAccess
     {
         public bool Equals(T x, T y)
         {
-            Software softwarex = (Software)x;
-            Software softwarey = (Software)y;
+            Software softwarex = x;
+            Software softwarey = y;
             //更新条件
             if (softwarex != null && softwarey != null
                 && softwarex.name == softwarey.name
@@ -158,8 +158,8 @@ namespace dBAccess
     {
         public bool Equals(T x, T y)
         {
-            Hotfix hotfixx = (Hotfix)x;
-            Hotfix hotfixy = (Hotfix)y;
+            Hotfix hotfixx = x;
+            Hotfix hotfixy = y;
             //更新条件
             if (hotfixx != null && hotfixy != null
                 && hotfixx.id == hotfixy.id
