@@ -154,9 +154,9 @@ namespace dBAccess
                 SQLiteDataReader sqliteReader = sqliteCmd.ExecuteReader();
                 while (sqliteReader.Read())
                 {
-                    GroupMapping cFriendFB = new GroupMapping(sqliteReader["UUID"].ToString(),
+                    GroupMapping groupmapping = new GroupMapping(sqliteReader["UUID"].ToString(),
                                                                                           sqliteReader["GroupName"].ToString());
-                    listgroupmapping.Add(cFriendFB);
+                    listgroupmapping.Add(groupmapping);
 
                 }
                 sqliteConn.Close();
