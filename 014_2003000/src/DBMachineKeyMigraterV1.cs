@@ -37,8 +37,8 @@ namespace MigMgr
 
 		public override void MigrateMachineKey()
 		{
-			IMachineKey dbPMMgr = BRAVATRAFactory.CreateMachineKey(_strDBPath);
-			dbPMMgr.Insert(new dBAccess.MachineKey(machineKey.machineKey, machineKey.PasswordHint));
+			IMachineKey dbMachineKeyMgr = BRAVATRAFactory.CreateMachineKey(_strDBPath);
+			dbMachineKeyMgr.Insert(new dBAccess.MachineKey(machineKey.machineKey, machineKey.PasswordHint));
 		}
 
 		public override void Action()

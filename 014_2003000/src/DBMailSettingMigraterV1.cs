@@ -37,8 +37,8 @@ namespace MigMgr
 		
 		public override void MigrateMailSetting()
 		{
-			dBAccess.IEmailSetting dbPMMgr = dBAccess.BRAVATRAFactory.CreateMailSetting(_strDBPath);
-			dbPMMgr.Insert(new dBAccess.MailSetting(mailSetting.Address, mailSetting.Password, mailSetting.SMTPServer, mailSetting.Port, mailSetting.SSL));
+			dBAccess.IEmailSetting dbMailSettingMgr = dBAccess.BRAVATRAFactory.CreateMailSetting(_strDBPath);
+			dbMailSettingMgr.Insert(new dBAccess.MailSetting(mailSetting.Address, mailSetting.Password, mailSetting.SMTPServer, mailSetting.Port, mailSetting.SSL));
 		}
 
 		public override void Action()

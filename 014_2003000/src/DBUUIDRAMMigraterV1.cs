@@ -63,7 +63,7 @@ namespace MigMgr
 		{
 			foreach (string UUID in listUUID)
 			{
-				IHWRAMMgr dbswMgr = ADBHWInnerFactory.CreateHWRAMMgr(this._strDBPath, UUID);
+				IHWRAMMgr dbHWRAMMgr = ADBHWInnerFactory.CreateHWRAMMgr(this._strDBPath, UUID);
 
 				if (dicMigData.ContainsKey(UUID))
 				{
@@ -75,7 +75,7 @@ namespace MigMgr
 						speed = e.speed
 					}).ToList<RAM>();
 
-					dbswMgr.Insert(ref listData);
+					dbHWRAMMgr.Insert(ref listData);
 				}
 			}
 		}

@@ -62,7 +62,7 @@ namespace MigMgr
 		{
 			foreach (string UUID in listUUID)
 			{
-				IHWVGAMgr dbswMgr = ADBHWInnerFactory.CreateHWVGAMgr(this._strDBPath, UUID);
+				IHWVGAMgr dbHWVGAMgr = ADBHWInnerFactory.CreateHWVGAMgr(this._strDBPath, UUID);
 
 				if (dicMigData.ContainsKey(UUID))
 				{
@@ -73,7 +73,7 @@ namespace MigMgr
 						adapterram = e.adapterram
 					}).ToList<VGA>();
 
-					dbswMgr.Insert(ref listData);
+					dbHWVGAMgr.Insert(ref listData);
 				}
 			}
 		}
