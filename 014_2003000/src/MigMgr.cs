@@ -40,10 +40,10 @@ namespace MigMgr
             if (!File.Exists(strImportFileFullPath))
                 return MigErrCode.NoImportFile;
 
-            byte verifyCode;
+            byte hdrLen;
             byte packageVer;
 
-            if (!svrMigDeComposer.MakeDecompose(out verifyCode, out packageVer))
+            if (!svrMigDeComposer.MakeDecompose(out hdrLen, out packageVer))
                 return MigErrCode.VerifyPackFailed;
 
             if (packageVer > (int)CommDef.CurrentMigrationVersion)
@@ -114,9 +114,9 @@ namespace MigMgr
                 }
 
                 IMigDeComposer svrMigDeComposer = MigInnerFactory.GetMigDeComposer(strImportFileFullPath);
-                byte verifyCode;
+                byte hdrLen;
                 byte packageVer;
-                if (!svrMigDeComposer.MakeDecompose(out verifyCode, out packageVer))
+                if (!svrMigDeComposer.MakeDecompose(out hdrLen, out packageVer))
                 {
                     if (Directory.Exists(CommDef.MigTmpPath()))
                     {
