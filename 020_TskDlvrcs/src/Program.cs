@@ -82,7 +82,7 @@ namespace TskDlvr
 
 					try
 					{
-						if ((TaskXMLParserConst.ActionType)TargetTask.actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
+						if (TargetTask.actiontype == TaskXMLParserConst.ActionType.GenerateAssetReport)
 						{
 							LogbookEntry entryAssetExport = new LogbookEntry(DateTime.Now, string.Empty, string.Empty,
 								LogbookAction.EXPORT_ASSET, LogbookResult.Information, actionData);
@@ -246,7 +246,7 @@ namespace TskDlvr
                             }
 
                             TaskSchedulerUpdater taskSchedulerMgr = new ConSvcTaskScheduler(CommDef.DBPath());
-                            ((TaskSchedulerUpdater)taskSchedulerMgr).UpdateTask(TargetTask);
+                            taskSchedulerMgr.UpdateTask(TargetTask);
                             
                             return true;
                         }
@@ -256,7 +256,7 @@ namespace TskDlvr
                     catch (Exception exp)
                     {
                         TaskSchedulerUpdater taskSchedulerMgr = new ConSvcTaskScheduler(CommDef.DBPath());
-                        ((TaskSchedulerUpdater)taskSchedulerMgr).UpdateTask(TargetTask);
+                        taskSchedulerMgr.UpdateTask(TargetTask);
                         
                         _Log.WriteLog(LogLevel.Fatal, string.Format("TaskSchedulerActionWorkItem() LaunchWorkItems() ExceptionMsg: {0}, Stack: {1}",
                             exp.Message, exp.StackTrace));
