@@ -140,8 +140,8 @@ namespace WcfConsoleService
                 ILogbook rollbackLogbookXMLManager = LogbookFactory.GetLogbookMgr(CommDef.DBPath());
                 rollbackLogbookXMLManager.Insert(rollbackEntry);
 
-                string strFailed = string.Format(",{0}", 2);
-                string strDisableFailed = string.Format(",{0}", 4);
+                string strFailed = string.Format(",{0}", (int)ApplyPolicyResult.Failed);
+                string strDisableFailed = string.Format(",{0}", (int)ApplyPolicyResult.DisableFailed);
                 var failedTaskList = from e1 in reply
                                      where e1.Contains(strFailed) || e1.Contains(strDisableFailed)
                                      select e1;
