@@ -26,9 +26,9 @@ namespace WcfConsoleService
         public override void doAction()
         {
             _log.WriteLog(LogMgr.LogLevel.INFO, string.Format("SetAssetWorkItem UUID: {0} - doAction() Start", UUID));
-            using ( Mutex fmufMutex = new Mutex(false, StrWCFWorkItemMutex) )
+            using ( Mutex mutex = new Mutex(false, StrWCFWorkItemMutex) )
             {
-                fmufMutex.WaitOne();
+                mutex.WaitOne();
                 try
                 {
                     InitWCF();
@@ -105,7 +105,7 @@ namespace WcfConsoleService
                     }
                 }
 
-                fmufMutex.ReleaseMutex();
+                mutex.ReleaseMutex();
             }
 
             _log.WriteLog(LogMgr.LogLevel.INFO, string.Format("SetAssetWorkItem UUID: {0} - doAction() End", UUID));
