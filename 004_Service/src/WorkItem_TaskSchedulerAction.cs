@@ -231,8 +231,8 @@ namespace WcfConsoleService
                                     }
 
                                     DeploySystemProfilePolicyWorkItem wi = new DeploySystemProfilePolicyWorkItem(uuid, r1.IPv4Address, this._AuthKey, r1.ComputerName, null, ProfileGuid);
-                                    Thread thingy = new Thread(new ThreadStart(wi.doAction));
-                                    thingy.Start();
+                                    Thread workItemThread = new Thread(new ThreadStart(wi.doAction));
+                                    workItemThread.Start();
                                 }
 
                                 if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.DeploySWPkg)
@@ -292,8 +292,8 @@ namespace WcfConsoleService
                                     {
                                         this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): DeploySystemSettingsSoftware Meet the filter condition");
                                         DeploySoftwarePackageWorkItem wi = new DeploySoftwarePackageWorkItem(uuid, r1.IPv4Address, this._AuthKey, r1.ComputerName, null, SoftwareGuid);
-                                        Thread thingy = new Thread(new ThreadStart(wi.doAction));
-                                        thingy.Start();
+                                        Thread workItemThread = new Thread(new ThreadStart(wi.doAction));
+                                        workItemThread.Start();
                                     }
                                     else
                                     {
@@ -308,8 +308,8 @@ namespace WcfConsoleService
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): EnterSleep");
 
                                     WcfFunc_CmdA handle = new WcfFunc_CmdA(new List<string> { r1.IPv4Address }, this._AuthKey, uuid, r1.ComputerName, "AgentSleep", new List<string>(), null, null);
-                                    Thread thingy = new Thread(new ThreadStart(handle.doAction));
-                                    thingy.Start();
+                                    Thread workItemThread = new Thread(new ThreadStart(handle.doAction));
+                                    workItemThread.Start();
 
                                 }
                                 else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.EnterHibernate)
@@ -317,8 +317,8 @@ namespace WcfConsoleService
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): EnterHibernate");
 
                                     WcfFunc_CmdA handle = new WcfFunc_CmdA(new List<string> { r1.IPv4Address }, this._AuthKey, uuid, r1.ComputerName, "AgentHibernate", new List<string>(), null, null);
-                                    Thread thingy = new Thread(new ThreadStart(handle.doAction));
-                                    thingy.Start();
+                                    Thread workItemThread = new Thread(new ThreadStart(handle.doAction));
+                                    workItemThread.Start();
 
                                 }
                                 else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.ShutDown)
@@ -326,8 +326,8 @@ namespace WcfConsoleService
                                     this._Log.WriteLog(LogLevel.DEBUG, "TaskSchedulerActionWorkItem - LaunchWorkItems(): ShutDown");
 
                                     WcfFunc_CmdA handle = new WcfFunc_CmdA(new List<string> { r1.IPv4Address }, this._AuthKey, uuid, r1.ComputerName, "AgentShutdown", new List<string>(), null, null);
-                                    Thread thingy = new Thread(new ThreadStart(handle.doAction));
-                                    thingy.Start();
+                                    Thread workItemThread = new Thread(new ThreadStart(handle.doAction));
+                                    workItemThread.Start();
 
                                 }
                                 else if (this._taskdata.actiontype == TaskXMLParserConst.ActionType.WakeOn)
