@@ -95,7 +95,7 @@ namespace ConUI
         }
     }
 
-#if EXCHANGE_UI_COPY // stands again, built once in ConUI/Window_Client_AgentDetail.xaml.cs
+#if EXCHANGE_UI_COPY // stands again, built once in Window_Client_AgentDetail.xaml.cs
     public class ListViewItem_SysInfo
     {
         private string _item = string.Empty;
@@ -204,7 +204,7 @@ namespace ConUI
         }
     }
 
-#if EXCHANGE_UI_COPY // stands again, built once in ConUI/Window_Client_AgentDetail.xaml.cs
+#if EXCHANGE_UI_COPY // stands again, built once in Window_Client_AgentDetail.xaml.cs
     public class ListViewItem_Hardware
     {
 
