@@ -12,9 +12,9 @@ namespace ConUI
     /// <summary>
     /// Event_DropGroup 事件委派
     /// </summary>
-    /// <param name="l_cnio">被拖拉Client節點</param>
+    /// <param name="_UUIDList">被拖拉Client節點</param>
     /// <param name="GroupName">欲添加新群組名稱</param>
-    public delegate void Event_DropGroup(List<string> l_cnio, string GroupName);
+    public delegate void Event_DropGroup(List<string> _UUIDList, string GroupName);
     
     /// <summary>
     /// ListItem_Button.xaml 的互動邏輯
@@ -375,15 +375,15 @@ namespace ConUI
         {
             try
             {
-                List<string> l_cnio = new List<string>();
-                l_cnio = e.Data.GetData(typeof(List<string>)) as List<string>;
+                List<string> _UUIDList = new List<string>();
+                _UUIDList = e.Data.GetData(typeof(List<string>)) as List<string>;
                 if (ClientMgrControl.GetCurrectGroup().Equals(this._name) || this._name.Equals(ClientMgrControl.MUI_AllComputer))
                 {
                     return;
                 }
                 if(this.cr !=null)
                 {
-                    this.cr(l_cnio,this._name);
+                    this.cr(_UUIDList,this._name);
                 }
             }
             catch
