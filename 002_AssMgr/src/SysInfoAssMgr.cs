@@ -180,7 +180,7 @@ namespace AssMgr
         }
     }
 
-#if ORIGINAL_INTERNAL_COPY // ISysInfoAssMgr stands twice: the build uses the public one in AssMgr/AssMgr/Interface/ISysInfoMgr.cs (IAssMgr needs it)
+#if ORIGINAL_INTERNAL_COPY // ISysInfoAssMgr stands twice: the build uses the public one in ISysInfoAssMgr.cs (IAssMgr needs it)
     /// <summary>
     /// Inteface of system information management
     /// </summary>
@@ -643,7 +643,7 @@ namespace AssMgr
     }
 
 
-#if ORIGINAL_INTERNAL_COPY // ISoftwareAssMgr stands twice: the build uses the public one in AssMgr/AssMgr/Interface/ISoftwareMgr.cs (IAssMgr needs it)
+#if ORIGINAL_INTERNAL_COPY // ISoftwareAssMgr stands twice: the build uses the public one in ISoftwareAssMgr.cs (IAssMgr needs it)
     /// <summary>
     /// Interface of software asset management
     /// </summary>
