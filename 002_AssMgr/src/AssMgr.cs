@@ -738,16 +738,16 @@ namespace AssMgr
                 if (dicAssHWRAM.ContainsKey(ram.UUID) == false)
                 {
                     string strRAM = ram.TotalSizeMB;
-                    Int32 iRAMMB = 0;
+                    Int32 iRAMGB = 0;
                     try
                     {
-                        iRAMMB = Convert.ToInt32(strRAM);
+                        iRAMGB = Convert.ToInt32(strRAM);
                     }
                     catch (Exception )
                     {
-                        iRAMMB = 0;
+                        iRAMGB = 0;
                     }
-                    dicAssHWRAM.Add(ram.UUID, iRAMMB.ToString() + " GB");
+                    dicAssHWRAM.Add(ram.UUID, iRAMGB.ToString() + " GB");
                 }
             }
             return dicAssHWRAM;
