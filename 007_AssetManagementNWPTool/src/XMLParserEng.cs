@@ -45,7 +45,7 @@ namespace XMLParser
                                                     ));
                 }
 
-                List<XElement> hwl = new List<XElement>();
+                List<XElement> hotfixl = new List<XElement>();
 
                 foreach (Hotfix i in _ass.Hotfixs)
                 {
@@ -55,7 +55,7 @@ namespace XMLParser
                     if (i.kbnumber == null) { i.kbnumber = String.Empty; }
                     if (i.publisher == null) { i.publisher = String.Empty; }
 
-                    hwl.Add(new XElement("Item",
+                    hotfixl.Add(new XElement("Item",
                                                 new XAttribute("Description", i.description),
                                                 new XAttribute("ID", i.id),
                                                 new XAttribute("Date", i.date),
@@ -86,7 +86,7 @@ namespace XMLParser
                                                         ));
                 }
 
-                List<XElement> eml = new List<XElement>();
+                List<XElement> raml = new List<XElement>();
 
                 foreach (RAM i in _ass.Hardware.rams)
                 {
@@ -95,7 +95,7 @@ namespace XMLParser
                     if (i.serialNumber == null) { i.serialNumber = String.Empty; }
                     if (i.speed == null) { i.speed = String.Empty; }
 
-                    eml.Add(new XElement("Item",
+                    raml.Add(new XElement("Item",
                                                     new XAttribute("Capacity", i.capacity),
                                                     new XAttribute("PartNumber", i.partNumber),
                                                     new XAttribute("SerialNumber", i.serialNumber),
@@ -103,7 +103,7 @@ namespace XMLParser
                                                     ));
                 }
 
-                List<XElement> gdl = new List<XElement>();
+                List<XElement> vgal = new List<XElement>();
 
                 foreach (VGA i in _ass.Hardware.vgas)
                 {
@@ -111,14 +111,14 @@ namespace XMLParser
                     if (i.adapterram == null) { i.adapterram = String.Empty; }
                     if (i.name == null) { i.name = String.Empty; }
 
-                    gdl.Add(new XElement("Item",
+                    vgal.Add(new XElement("Item",
                                                     new XAttribute("Name", i.name),
                                                     new XAttribute("Adapterram", i.adapterram),
                                                     new XAttribute("Adaptercompatiblity", i.adaptercompatibility)
                                                     ));
                 }
 
-                List<XElement> dvgl = new List<XElement>();
+                List<XElement> hddl = new List<XElement>();
                 foreach (HDD i in _ass.Hardware.hdds)
                 {
                     if (i.caption == null) { i.caption = String.Empty; }
@@ -126,7 +126,7 @@ namespace XMLParser
                     if (i.serialNumber == null) { i.serialNumber = String.Empty; }
                     if (i.size == null) { i.size = String.Empty; }
 
-                    dvgl.Add(new XElement("Item",
+                    hddl.Add(new XElement("Item",
                                                     new XAttribute("Name", i.caption),
                                                     new XAttribute("Size", i.size),
                                                     new XAttribute("SerialNumber", i.serialNumber),
@@ -134,20 +134,20 @@ namespace XMLParser
                                                         ));
                 }
 
-                List<XElement> eom = new List<XElement>();
+                List<XElement> oddl = new List<XElement>();
                 foreach (ODD i in _ass.Hardware.odds)
                 {
                     if (i.mediatype == null) { i.mediatype = String.Empty; }
                     if (i.name == null) { i.name = String.Empty; }
                     if (i.serialNumber == null) { i.serialNumber = String.Empty; }
 
-                    eom.Add(new XElement("Item",
+                    oddl.Add(new XElement("Item",
                                                     new XAttribute("Name", i.name),
                                                     new XAttribute("SerialNumber", i.serialNumber),
                                                     new XAttribute("Type", i.mediatype)
                                                         ));
                 }
-                List<XElement> feom = new List<XElement>();
+                List<XElement> netl = new List<XElement>();
                 foreach (NETWORK i in _ass.Hardware.networks)
                 {
                     if (i.name == null) { i.name = String.Empty; }
@@ -155,7 +155,7 @@ namespace XMLParser
                     if (i.manufacturer == null) { i.manufacturer = String.Empty; }
                     if (i.type == null) { i.type = String.Empty; }
 
-                    feom.Add(new XElement("Item",
+                    netl.Add(new XElement("Item",
                                                     new XAttribute("Name", i.name),
                                                     new XAttribute("MAC", i.mac),
                                                     new XAttribute("Manufacturer", i.manufacturer),
@@ -202,13 +202,13 @@ namespace XMLParser
                                                     new XAttribute("Name", i.name)
                                                         ));
                 }
-                List<XElement> sunl = new List<XElement>();
+                List<XElement> soundl = new List<XElement>();
                 foreach (SOUNDDEVICE i in _ass.Hardware.sounddeices)
                 {
                     if (i.manufacturer == null) { i.manufacturer = String.Empty; }
                     if (i.name == null) { i.name = String.Empty; }
 
-                    sunl.Add(new XElement("Item",
+                    soundl.Add(new XElement("Item",
                                                     new XAttribute("Name", i.name),
                                                     new XAttribute("Manufacturer", i.manufacturer)
                                                         ));
@@ -245,7 +245,7 @@ namespace XMLParser
                              new XElement("Category",
                                 new XAttribute("Type", "Sofeware"), sw.ToArray()),
                              new XElement("Category",
-                                new XAttribute("Type", "Hotfix"), hwl.ToArray()),
+                                new XAttribute("Type", "Hotfix"), hotfixl.ToArray()),
                                 new XElement("Category",
                                     new XAttribute("Type", "System Configuration"),
                                     new XElement("Item", new XAttribute("Type", "AssetTag"), new XAttribute("Description", _ass.SysConfiguration.AssetTag != null ? _ass.SysConfiguration.AssetTag : String.Empty)),
@@ -267,16 +267,16 @@ namespace XMLParser
                                 new XElement("Category",
                                     new XAttribute("Type", "Hardware"),
                                     new XElement("Item", new XAttribute("Type", "CPU"), cpul.ToArray())
-                                  , new XElement("Item", new XAttribute("Type", "RAM"), eml.ToArray())
-                                  , new XElement("Item", new XAttribute("Type", "VGA"), gdl.ToArray())
-                                  , new XElement("Item", new XAttribute("Type", "HDD"), dvgl.ToArray())
-                                  , new XElement("Item", new XAttribute("Type", "ODD"), eom.ToArray())
-                                  , new XElement("Item", new XAttribute("Type", "Network"), feom.ToArray())
+                                  , new XElement("Item", new XAttribute("Type", "RAM"), raml.ToArray())
+                                  , new XElement("Item", new XAttribute("Type", "VGA"), vgal.ToArray())
+                                  , new XElement("Item", new XAttribute("Type", "HDD"), hddl.ToArray())
+                                  , new XElement("Item", new XAttribute("Type", "ODD"), oddl.ToArray())
+                                  , new XElement("Item", new XAttribute("Type", "Network"), netl.ToArray())
                                   , new XElement("Item", new XAttribute("Type", "Modem"), modl.ToArray())
                                   , new XElement("Item", new XAttribute("Type", "Battery"), batl.ToArray())
                                   , new XElement("Item", new XAttribute("Type", "BlueTooth"), blul.ToArray())
                                   , new XElement("Item", new XAttribute("Type", "Chipset"), chipl.ToArray())
-                                  , new XElement("Item", new XAttribute("Type", "Sound"), sunl.ToArray()))
+                                  , new XElement("Item", new XAttribute("Type", "Sound"), soundl.ToArray()))
                                   , new XElement("Category",
                                     new XAttribute("Type", "Diagnostic"), diaglis.ToArray()),
                                   new XElement("Category",
@@ -390,9 +390,9 @@ namespace XMLParser
 
                 if (Group2.Count() != 0)
                 {
-                    IEnumerable<XElement> lgix = from e1 in Group2.Elements("Item") select (e1);
+                    IEnumerable<XElement> lis = from e1 in Group2.Elements("Item") select (e1);
 
-                    foreach (XElement el in lgix)
+                    foreach (XElement el in lis)
                     {
                         assInfo.Hotfixs.Add(
                             new dBAccess.Hotfix(
