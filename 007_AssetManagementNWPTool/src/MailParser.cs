@@ -41,15 +41,15 @@ namespace XMLParser
                                 {
                                     if(dTemp == 0)
                                     {
-                                        strSection = (String)strSplit.Clone();
+                                        strSection = strSplit;
                                     }
                                     else if(1 == dTemp)
                                     {
-                                        strServer = (String)strSplit.Clone();
+                                        strServer = strSplit;
                                     }
                                     else if(2 == dTemp)
                                     {
-                                        strPort = (String)strSplit.Clone();
+                                        strPort = strSplit;
                                     }
                                     else if(3 == dTemp)
                                     {
@@ -68,7 +68,7 @@ namespace XMLParser
 
                             if (!strSection.Trim().Equals("") && !strServer.Trim().Equals("") && !strPort.Trim().Equals(""))
                             {
-                                _MailList.Add(strSection, new MailServerData { Server = (String)strServer.Clone(), Port = (String)strPort.Clone(), SSL=strSSL});
+                                _MailList.Add(strSection, new MailServerData { Server = strServer, Port = strPort, SSL=strSSL});
                             }
                         }
                     }
