@@ -27,11 +27,11 @@ namespace XMLParser
                             
                             if (strRead.StartsWith("#")) continue;
 
-                            var dTemp = 0;
+                            var iField = 0;
                             var strSection = String.Empty;
                             var strServer = String.Empty;
                             var strPort = String.Empty;
-                            var strSSL = false;
+                            var bSSL = false;
 
                             _split = strRead.Split(' ');
 
@@ -39,36 +39,36 @@ namespace XMLParser
                             {
                                 if (!strSplit.Trim().Equals(""))
                                 {
-                                    if(dTemp == 0)
+                                    if(iField == 0)
                                     {
                                         strSection = strSplit;
                                     }
-                                    else if(1 == dTemp)
+                                    else if(1 == iField)
                                     {
                                         strServer = strSplit;
                                     }
-                                    else if(2 == dTemp)
+                                    else if(2 == iField)
                                     {
                                         strPort = strSplit;
                                     }
-                                    else if(3 == dTemp)
+                                    else if(3 == iField)
                                     {
                                         if(!strSplit.Equals("1"))
                                         {
                                             break;
                                         }
-                                        strSSL = true;
+                                        bSSL = true;
                                         break;
                                     }
                                     
                                 }
-                                dTemp++;
+                                iField++;
 
                             }
 
                             if (!strSection.Trim().Equals("") && !strServer.Trim().Equals("") && !strPort.Trim().Equals(""))
                             {
-                                _MailList.Add(strSection, new MailServerData { Server = strServer, Port = strPort, SSL=strSSL});
+                                _MailList.Add(strSection, new MailServerData { Server = strServer, Port = strPort, SSL=bSSL});
                             }
                         }
                     }
