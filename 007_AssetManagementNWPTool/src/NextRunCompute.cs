@@ -121,7 +121,7 @@ namespace XMLParser
 
             List<Int32> daysOfWeek = task.listDays;
             Int32 startPos = (int)dt_return.DayOfWeek-1;
-            if((int)dt.DayOfWeek==0) startPos = 6;
+            if(dt.DayOfWeek==DayOfWeek.Sunday) startPos = 6;
 
             for(int i = 0; i<7; i++)
             {
