@@ -122,8 +122,7 @@ namespace SysSwMgr
                 }
                 catch (Exception ee)
                 {
-                    string eee = ee.ToString();
-                    eee = eee;
+                    ee.ToString();
                 }
 
             }
@@ -140,7 +139,6 @@ namespace SysSwMgr
         public bool CompressFilesToTemp()
         {
             string strTarGen = System.IO.Path.Combine(CommLib.CommDef.SoftwareTempPath(), this._packageFolderName);
-            string strSavePath = System.IO.Path.Combine(CommLib.CommDef.SoftwareTempPath(), this._packageFolderName);
             bool bRet = false;
 
             string folder = Path.Combine(CommLib.CommDef.SoftwareTempPath(), this._packageFolderName);
@@ -175,8 +173,7 @@ namespace SysSwMgr
         {
             bool bRet = false;
 
-            string folder = this._packageZip_FullPath;
-            if (!File.Exists(folder))
+            if (!File.Exists(this._packageZip_FullPath))
             {
                 return bRet;
             }
@@ -200,8 +197,7 @@ namespace SysSwMgr
                 }
                 catch (Exception ee)
                 {
-                    string strFullPath = string.Empty;
-                    string eeee = ee.ToString();
+                    ee.ToString();
                 }
             }
 
