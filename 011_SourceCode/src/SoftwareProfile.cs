@@ -41,8 +41,7 @@ namespace SysSwMgr
         }
         public object Clone()
         {
-            SoftwareProfile o = (SoftwareProfile)MemberwiseClone();
-            return o;
+            return MemberwiseClone();
         }
 
         //以下是内置的各种数据表格
