@@ -21,11 +21,11 @@ namespace AssMgr
 			if (_eSort == AssHardwareRAMSortCriterion.TotalSize)
 			{
 				double dSize1, dSize2;
-				if (double.TryParse(obj1.TotalSizeMB, out dSize1) && double.TryParse(obj2.TotalSizeMB, out dSize2))
+				if (double.TryParse(obj1.TotalSizeGB, out dSize1) && double.TryParse(obj2.TotalSizeGB, out dSize2))
 				{
 					return dSize1.CompareTo(dSize2);
 				}
-				return (obj1.TotalSizeMB.CompareTo(obj2.TotalSizeMB));
+				return (obj1.TotalSizeGB.CompareTo(obj2.TotalSizeGB));
 			}
 			else if (_eSort == AssHardwareRAMSortCriterion.Slot)
 			{
@@ -45,16 +45,16 @@ namespace AssMgr
 
     public class AssHWRAM : ICloneable
     {
-        string _totalsizeMB;
+        string _totalsizeGB;
         string _slot;
 		string _computername;
 		string _UUID;
 
 		#region 外部输入
-		public string TotalSizeMB
+		public string TotalSizeGB
 		{
-			get { return _totalsizeMB; }
-			set { _totalsizeMB = value; }
+			get { return _totalsizeGB; }
+			set { _totalsizeGB = value; }
 		}
 
         public string Slot

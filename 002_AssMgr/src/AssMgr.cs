@@ -737,7 +737,7 @@ namespace AssMgr
             {
                 if (dicAssHWRAM.ContainsKey(ram.UUID) == false)
                 {
-                    string strRAM = ram.TotalSizeMB;
+                    string strRAM = ram.TotalSizeGB;
                     Int32 iRAMGB = 0;
                     try
                     {

@@ -78,7 +78,7 @@ namespace AssMgr
                 }
                 listHWRAM.Add(new AssHWRAM()
                 {
-                    TotalSizeMB = ulSum.ToString(),
+                    TotalSizeGB = ulSum.ToString(),
                     Slot = listUlong.Count.ToString(),
                     ComputerName = kvp.Key.ComputerName,
                     UUID = kvp.Key.UUID,
@@ -109,7 +109,7 @@ namespace AssMgr
                         try
                         {
                             iConditionData = Convert.ToUInt64(sc.strConditionData);
-                            iElement = Convert.ToUInt64(hwRAM.TotalSizeMB);
+                            iElement = Convert.ToUInt64(hwRAM.TotalSizeGB);
 
                             if ((sc.eCondition == SearchConditionType.Equal && iElement == iConditionData)
                                 || sc.eCondition == SearchConditionType.LessAndEqual && iElement <= iConditionData

@@ -1556,7 +1556,7 @@ namespace ConUI
 					{
 						itemSource.Add(new ListViewItem_Asset());
 
-						itemSource[i].Size = ramResult[i].TotalSizeMB + " GB";
+						itemSource[i].Size = ramResult[i].TotalSizeGB + " GB";
 						itemSource[i].Slot = ramResult[i].Slot;
 						itemSource[i].ComputerName = ramResult[i].ComputerName;
 						itemSource[i].GroupName = ramResult[i].GroupName;

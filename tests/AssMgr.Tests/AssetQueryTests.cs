@@ -44,7 +44,7 @@ namespace AssMgr.Tests
         {
             Assert.Equal(2, _mgr.GetHWCPUAssMgr(_dbPath).Query().Count);
             List<AssHWRAM> ram = _mgr.GetHWRAMAssMgr(_dbPath).Query();
-            Assert.Equal("8", ram.Single(r => r.UUID == UUID1).TotalSizeMB);        // two 4 GB modules, in GB
+            Assert.Equal("8", ram.Single(r => r.UUID == UUID1).TotalSizeGB);        // two 4 GB modules, in GB
             Assert.Equal("2", ram.Single(r => r.UUID == UUID1).Slot);
             Assert.Single(_mgr.GetHWVGAAssMgr(_dbPath).Query());
             Assert.Equal("465", _mgr.GetHWHDDAssMgr(_dbPath).Query().Single(h => h.UUID == UUID1).SizeGB);
