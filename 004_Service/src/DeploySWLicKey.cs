@@ -35,7 +35,8 @@ namespace WcfConsoleService
             {
                 mut.WaitOne();
 
-                LogbookEntry logBook;
+                LogbookEntry logBook = null;
+                List<string> param = new List<string>();
                 try
                 {
                     base.doAction();
@@ -43,20 +44,6 @@ namespace WcfConsoleService
                     Options.Add(_list[0]);
                     Options.Add(_list[1]);
                     logBook = new LogbookEntry(DateTime.Now, UUID, ComputerName, LogbookAction.GENERATE_SW_LIC_KEY, LogbookResult.FAIL, Options);
-                }
-                catch (Exception ex)
-                {
-                    _log.WriteLog(LogLevel.ERROR, string.Format("DeploySWLicKey - doAction() ExMsg: {0}, Stack: {1}", ex.Message, ex.StackTrace));
-                    mut.ReleaseMutex();
-                    if (myRemote != null)
-                    {
-                        myRemote.Invoke(new List<string>() { "DeploySoftwareLicenseKeyFailed", UUID });
-                    }
-                    return;
-                }
-                List<string> param = new List<string>();
-                try
-                {
                     List<string> inputParam = new List<string>();
                     inputParam.Add(WcfBasicFunc.EncryptTxt(WcfCmd._CMD_SetLicenseKey, AuthKey));
                     foreach (string str in _list)
@@ -121,8 +108,11 @@ namespace WcfConsoleService
 
                     try
                     {
-                        ILogbook temp = LogbookFactory.GetLogbookMgr(CommDef.DBPath());
-                        temp.Insert(logBook);
+                        if (logBook != null)
+                        {
+                            ILogbook temp = LogbookFactory.GetLogbookMgr(CommDef.DBPath());
+                            temp.Insert(logBook);
+                        }
                     }
                     catch (Exception exLog)
                     {
