@@ -60,9 +60,8 @@ namespace XMLParser
                                         bSSL = true;
                                         break;
                                     }
-                                    
+                                    iField++;
                                 }
-                                iField++;
 
                             }
 
