@@ -35,7 +35,7 @@ namespace XMLParser
                 {
                 FileInfo filInfo = new FileInfo(_fullPath);
                 FileSecurity filSecurity = filInfo.GetAccessControl();
-                filSecurity.AddAccessRule(new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.WorldSid, null), FileSystemRights.FullControl, AccessControlType.Allow));
+                filSecurity.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.FullControl, AccessControlType.Allow));
                 filInfo.SetAccessControl(filSecurity);
                 }
                 catch (PlatformNotSupportedException) { }
