@@ -902,14 +902,14 @@ namespace ConUI
 
         private void PfxStart()
         {
-            if (System.IO.File.Exists(_outputFullFileName))
-            {
-                System.IO.File.Delete(_outputFullFileName);
-            }
-
-            System.IO.File.Copy(_inputFullFileName, _outputFullFileName);
             try
             {
+                if (System.IO.File.Exists(_outputFullFileName))
+                {
+                    System.IO.File.Delete(_outputFullFileName);
+                }
+
+                System.IO.File.Copy(_inputFullFileName, _outputFullFileName);
                 if (Window1.rmobj_Server != null)
                 {
                     List<string> Query = new List<string>();
