@@ -45,9 +45,9 @@ namespace WcfConsoleService
                     try
                     {
                         List<string> allResponse = new List<string>();
-                        try
+                        foreach (string ip in _IPs)
                         {
-                            foreach (string ip in _IPs)
+                            try
                             {
                                 ChangeIP(ip);
 
@@ -600,14 +600,14 @@ namespace WcfConsoleService
 
                                 _console.Close();
                             }                            
-                        }
-                        catch (EndpointNotFoundException ex)
-                        {
-                            _log.WriteLog(LogMgr.LogLevel.INFO, "[WorkItem] WcfFunc_CmdA() - EndpointNotFoundException:" + ex.Message);
-                        }
-                        catch (Exception ex)
-                        {
-                            _log.WriteLog(LogMgr.LogLevel.INFO, "[WorkItem] WcfFunc_CmdA() - exception:" + ex.Message);
+                            catch (EndpointNotFoundException ex)
+                            {
+                                _log.WriteLog(LogMgr.LogLevel.INFO, "[WorkItem] WcfFunc_CmdA() - EndpointNotFoundException:" + ex.Message);
+                            }
+                            catch (Exception ex)
+                            {
+                                _log.WriteLog(LogMgr.LogLevel.INFO, "[WorkItem] WcfFunc_CmdA() - exception:" + ex.Message);
+                            }
                         }
                     }
                     finally

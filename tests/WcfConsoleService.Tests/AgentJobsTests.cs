@@ -91,15 +91,16 @@ namespace WcfConsoleService.Tests
     /// <summary>An agent stand-in (stubs/Agent) run by a test; a second one at the same time listens on 127.0.0.2.</summary>
     public class Agent : IDisposable
     {
-        public readonly string UUID = Guid.NewGuid().ToString().ToUpper();
+        public readonly string UUID;
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "AgentJobsAgent_" + Guid.NewGuid().ToString("N"));
         private readonly ProcessStartInfo _psi;
         private Process _process;
 
         /// <summary>A new agent (started unless start is false; settings: more Key=value); with authKey, one paired with the console of that key, in General.db.</summary>
         public Agent(string name, string pfx, string authKey = null, bool second = false, string pairAnswer = "Accept",
-            string mac = null, string settings = "", bool start = true)
+            string mac = null, string settings = "", bool start = true, string uuid = null)
         {
+            UUID = uuid ?? Guid.NewGuid().ToString().ToUpper();
             mac = mac ?? (second ? "00-11-22-33-44-02" : "00-11-22-33-44-01");
             Directory.CreateDirectory(Folder);
             if (authKey != null)

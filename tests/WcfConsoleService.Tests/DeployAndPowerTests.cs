@@ -129,8 +129,14 @@ namespace WcfConsoleService.Tests
         public void ChangedPasswordAndMailSetting_ArePushedToTheOnlineAgent()
         {
             string authKey = Path.Combine(_env.StateFolder, "AuthKey.txt");
-            _svc.Send("ChangePassword", "new-console-key", "new hint");
-            Assert.True(ConsoleService.WaitUntil(() => File.ReadAllText(authKey) == "new-console-key", 30));
+            // an agent still listed online, though gone, and sorted before the fixture's agent
+            using (Agent gone = new Agent("PC-GONE", Path.Combine(_env.Folder, "console.pfx"), ServiceWithAgent.AuthKey, second: true, uuid: "00000000" + Guid.NewGuid().ToString().ToUpper().Substring(8)))
+            {
+                Assert.True(AgentConsole.Logged(gone.UUID, e => e.LogAction == LogbookAction.Online, 60));
+                gone.Kill();
+                _svc.Send("ChangePassword", "new-console-key", "new hint");
+                Assert.True(ConsoleService.WaitUntil(() => File.ReadAllText(authKey) == "new-console-key", 30));
+            }
 
             _svc.Send("Remote_ChangeEmailSetting", "it@example.com", "mail-pw", "smtp.example.com", "587");
 
