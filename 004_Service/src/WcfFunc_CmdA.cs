@@ -615,7 +615,7 @@ namespace WcfConsoleService
                         mutex.ReleaseMutex();
                     }
 
-                    if (_cmd.Equals("AgentSaveAssetChange") && _list.Count > 0 && _list[0] == "Remote_AgentSaveAssetChangeOnline")
+                    if (_cmd.Equals("AgentSaveAssetChange") && _list.Count > 0 && _list[0] == "Remote_AgentSaveAssetChangeOnline" && strReturn != string.Empty && !strReturn.Equals("Fail"))
                     {
                         _log.WriteLog(LogMgr.LogLevel.INFO, "[WorkItem] WcfFunc_CmdA() - Remote_AgentSaveAssetChange done");
                         List<string> msg = new List<string>();

@@ -393,6 +393,11 @@ namespace WcfConsoleService.Tests
                 BRAVATRAFactory.CreateSysConfiguration(CommDef.DBPath(), agent.UUID).GetSysConfigurations(ref sys);
                 Assert.Equal("PC-SAVED", sys.Single().oscsname);
                 Assert.True(File.Exists(Path.Combine(agent.Folder, "AssetSaved.xml")));
+
+                // an agent gone since it was last seen saves nothing: no "done"
+                agent.Kill();
+                _svc.Send("AgentSaveAssetChange", agent.UUID);
+                Assert.Null(_svc.WaitForReply("AgentSaveAssetChange_Done", 5));
             }
         }
         #endregion
