@@ -627,12 +627,12 @@ namespace ConUI
             Window1._IsLocked = true;
             Window_Logon win = new Window_Logon(LoginMode.CONSOLE_PWD);
             bool? result = win.ShowDialog();
+            Window1._IsLocked = false;
 
             if (!(result ?? false))
                 return;
             else
             {
-                Window1._IsLocked = false;
                 Window_Setting_ChangeConsolePwd win_cp = new Window_Setting_ChangeConsolePwd();
                 bool? result_cp = win_cp.ShowDialog();
 
@@ -653,10 +653,10 @@ namespace ConUI
             Window1._IsLocked = true;
             Window_Logon win = new Window_Logon(LoginMode.EMAIL);
             win.ShowDialog();
+            Window1._IsLocked = false;
 
             if (win.DialogResult == true)
             {
-                Window1._IsLocked = false;
                 Window_Setting_ChangeEmail win_changeEmail = new Window_Setting_ChangeEmail();
                 win_changeEmail.ShowDialog();
 
