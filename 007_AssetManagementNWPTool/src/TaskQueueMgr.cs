@@ -112,7 +112,7 @@ namespace XMLParser
         public void Edit(string strUUID, TaskQueueCategory eCategory, TaskQueueEntry tskEntry)
         {
             // if task exists, then delete it (for software license task exception)
-            if (IsTaskExist(strUUID, eCategory) && eCategory != TaskQueueCategory.Unknown)
+            if (IsTaskExist(strUUID, eCategory) && eCategory != TaskQueueCategory.Unknown && eCategory != TaskQueueCategory.ChangePassword)
             {
                 if (eCategory == TaskQueueCategory.SoftwareLicense)
                 {
@@ -127,7 +127,8 @@ namespace XMLParser
                 }
             }
 
-            if (eCategory == TaskQueueCategory.Unknown)
+            // a pending password change keeps the old key the agent still holds and takes the newest key
+            if (eCategory == TaskQueueCategory.Unknown || eCategory == TaskQueueCategory.ChangePassword)
             {
                 TaskQueueEntry entry = Get(tskEntry.UUID, tskEntry.Category);
                 if (entry == null)

@@ -94,6 +94,11 @@ namespace WcfConsoleService.Tests
             TaskQueueEntry queued = TaskQueueFactory.GetTaskQueueMgr(CommDef.DBPath()).Get(_env.AgentUUID)
                 .Single(e => e.Task == TaskQueueItem.ChangePassword);
             Assert.Equal(new List<string> { "first-key", "second-key" }, queued.Argument);
+
+            // a second change while the agent is still offline: it keeps the key the agent holds
+            _svc.Send("ChangePassword", "third-key", "fourth hint");
+            queued = TaskQueueFactory.GetTaskQueueMgr(CommDef.DBPath()).Get(_env.AgentUUID).Single(e => e.Task == TaskQueueItem.ChangePassword);
+            Assert.Equal(new List<string> { "first-key", "third-key" }, queued.Argument);
         }
 
         [Fact]
